@@ -1,0 +1,11 @@
+using UnityEngine;
+using A;
+public class IRDSWheelSize : MonoBehaviour {
+	/// <summary>
+	/// Draws the tyre radius; needs an IRDSWheel on this object.
+	/// </summary>
+	void OnDrawGizmos(){
+		Gizmos.color = Color.yellow;
+		Gizmos.DrawWireSphere(transform.position, transform.GetComponent<IRDSWheel>().tireRadius);
+	}
+}

@@ -1,0 +1,540 @@
+using UnityEngine;
+
+/// <summary>
+/// Per-frame visual side of a car: steering wheel, brake lights, tyre effects, wheel model
+/// placement and backfire. Reads state from the controller and drivetrain on the same GameObject
+/// and from the scene's single skid mark object.
+/// </summary>
+public class IRDSCarVisuals : MonoBehaviour {
+
+    public GameObject handle;
+    public float rotationAngle;
+    public Transform[] brakeLightsModel;
+    /// <summary>
+    /// These thresholds are subtracted from the speed-derived smoke amount, so a higher value means
+    /// more wheel speed is needed before smoke or marks show.
+    /// </summary>
+    public float skidSmokeThreshold = 0.15f;
+    public float skidMarkThreshold = 0.10f;
+    public float skidEffectsThreshold = 0.5f;
+
+    public bool useBackFireLight = true;
+    public ParticleSystem backfireSystem;
+    public float particleMultiplier = 1.0f;
+    public float lightMultiplier = 1.0f;
+    public float lightRange = 3.6f;
+    public Light[] backFireLights;
+    public Color backFireLightColor = new Color32(255, 177, 0, 255);
+    public float brakeIntensityRate = 0.2f;
+
+    public bool useBackFireForNitro = true ;
+     
+    private Camera cam;
+    private ParticleSystem[] backFireSystems;
+    private LensFlare[] lensflares;
+    private LensFlare[] lensflareBSBrakeLights;
+    private IRDSCarControllInput iRDSCarControll;
+    private IRDSDrivetrain drivetrain;
+
+    /// <summary>
+    /// Skid mark width for front (BRF) and rear (BRR) wheels, scaled further by how closely the
+    /// wheel's motion lines up with its forward direction.
+    /// </summary>
+    public float BRFMag = 0.275f;
+    public float BRRMag = 0.275f;
+
+    private int[] ChangeWheelEmission;
+    private Vector3[] lastDeltaPos;
+    private Vector3[] lastGrassPos;
+    private Vector3[] lastPowderPos;
+    private float[] lastSkidTime;
+    private float[] lastGrassTime;
+    private float[] lastSmokeTime;
+    private IRDSSkidmarks irdsSkidsmarks;
+    private int[] brakeLightIndex;
+    private IRDSSoundController soundController;
+    private float backFireTime = 0.0f;
+    private float brakeDelta;
+    public float offsetLimit;
+    public float rearOffsetLimit;
+    private float steeringWheelAngle = 0;
+    /// <summary>
+    /// Resized in Start to the wheel count; four only covers the time before Start runs.
+    /// </summary>
+    float [] offsetMultipler = new float[4];
+	void Start (){
+
+        cam = Camera.mainCamera;
+        // One backfire emitter is built for each child marked with IRDSBackFireFinder. The arrays
+        // are sized to match, so a car with no markers gets empty arrays and BackFireVisual does
+        // nothing.
+        IRDSBackFireFinder[] backFiresGameObjectsFinder = transform.GetComponentsInChildren<IRDSBackFireFinder>();
+        backFireSystems = new ParticleSystem[backFiresGameObjectsFinder.Length];
+        backFireLights = new Light[backFiresGameObjectsFinder.Length];
+        int index = 0;
+        lensflares = transform.GetComponentsInChildren<LensFlare>();
+        if (backFireSystems.Length > 0)
+        {
+            GameObject backFireObject;
+            GameObject lightObject;
+            foreach (IRDSBackFireFinder backFiresGameObject in backFiresGameObjectsFinder)
+            {
+                if (backfireSystem == null)
+                {
+                    // With no prefab assigned, the default backfire effect is loaded from
+                    // Resources.
+                    backFireObject = Instantiate(Resources.Load("Efectos/BackFireParticles"), backFiresGameObject.transform.position, backFiresGameObject.transform.rotation) as GameObject;
+                }
+                else
+                {
+                    backFireObject = Instantiate(backfireSystem.transform.gameObject, backFiresGameObject.transform.position, backFiresGameObject.transform.rotation) as GameObject;
+                }
+                if (useBackFireLight)
+                {
+                    // The light is parented to the flame and placed 0.2 units ahead of it. It
+                    // starts dark and disabled, so it shows only while BackFireVisual drives it.
+                    lightObject = new GameObject();
+                    lightObject.AddComponent<Light>();
+                    lightObject.transform.parent = backFireObject.transform;
+                    lightObject.transform.localPosition = new Vector3(0, 0, 0.2f);
+                    lightObject.transform.localEulerAngles = Vector3.zero;
+
+                    backFireLights[index] = lightObject.GetComponent<Light>();
+                    backFireLights[index].type = LightType.Point;
+                    backFireLights[index].range = lightRange;
+                    backFireLights[index].color = backFireLightColor;
+                    backFireLights[index].intensity = 0;
+                    backFireLights[index].enabled = false;
+                }
+
+                
+                backFireSystems[index] = backFireObject.GetComponent<ParticleSystem>();
+                // Reparented to the car so the flames move with it.
+                backFireSystems[index].transform.parent = transform;
+                index++;
+            }
+        }
+        iRDSCarControll = (IRDSCarControllInput)GetComponent(typeof(IRDSCarControllInput));
+        // Every per-wheel array is sized to the controller's wheel list. The same list is walked
+        // in tireModelVisuals, so the indexes line up only while that list keeps the same length
+        // and order.
+        offsetMultipler = new float[iRDSCarControll.iRDSWheels.Length];
+        soundController = (IRDSSoundController)GetComponent(typeof(IRDSSoundController));
+        drivetrain = (IRDSDrivetrain)GetComponent(typeof(IRDSDrivetrain));
+        irdsSkidsmarks = (IRDSSkidmarks)FindObjectOfType(typeof(IRDSSkidmarks));
+        ChangeWheelEmission = new int[iRDSCarControll.iRDSWheels.Length];
+        lastDeltaPos = new Vector3[iRDSCarControll.iRDSWheels.Length];
+        lastGrassPos = new Vector3[iRDSCarControll.iRDSWheels.Length];
+        lastPowderPos = new Vector3[iRDSCarControll.iRDSWheels.Length];
+
+        lastSkidTime = new float[iRDSCarControll.iRDSWheels.Length];
+        lastGrassTime = new float[iRDSCarControll.iRDSWheels.Length];
+        lastSmokeTime = new float[iRDSCarControll.iRDSWheels.Length];
+
+        for (int i = 0; i < iRDSCarControll.iRDSWheels.Length; i++)
+        {
+            ChangeWheelEmission[i] = -1;
+            lastDeltaPos[i] = Vector3.zero;
+            lastGrassPos[i] = Vector3.zero;
+            lastPowderPos[i] = Vector3.zero;
+            lastSkidTime[i] = 0;
+            lastGrassTime[i] = 0;
+            lastSmokeTime[i] = 0; 
+        }
+        // Must run before the first Update, because brakeLight reads both brakeLightIndex and
+        // lensflareBSBrakeLights.
+        brakeLightIndex = getBrakeLights();
+        index = 0;
+        foreach (IRDSWheel iRDSWheels in iRDSCarControll.GetIRDSWheels())
+        {
+            // Sideways offset for a wheel's marks and dust: +offsetLimit for FR, -offsetLimit for
+            // FL, -rearOffsetLimit for RL. Any other tag, RR included, gets +rearOffsetLimit.
+            offsetMultipler[index] = iRDSWheels.iRDSWheelTranformPos == "FR" ? offsetLimit : iRDSWheels.iRDSWheelTranformPos == "FL" ? offsetLimit *-1  : iRDSWheels.iRDSWheelTranformPos == "RL" ? rearOffsetLimit*-1: rearOffsetLimit;
+            index++;
+        }
+	}
+	
+	void Update ()
+    {
+        // With time paused, no visuals are updated, so effects hold their last state.
+        if (Time.timeScale != 0)
+        {
+            steeringIRDSWheelRotation();
+            brakeLight(iRDSCarControll.GetBrakeInput());
+            tireModelVisuals();
+            BackFireVisual();
+        }
+    }
+
+    void steeringIRDSWheelRotation()
+    {
+        if (handle != null)
+        {
+            //normal
+            if(!iRDSCarControll.isSteeringWheelDynamics)
+            {
+                // Moves the displayed angle toward the input by at most 0.03 per frame. With an
+                // input of 1 from rest, the full turn takes about 34 frames.
+                if (iRDSCarControll.steeringWheelaAngle > steeringWheelAngle)
+                {
+                    steeringWheelAngle += Mathf.Clamp(Mathf.Abs(steeringWheelAngle - iRDSCarControll.steeringWheelaAngle) * 0.999f, 0f, 0.03f);
+                }
+                else if (iRDSCarControll.steeringWheelaAngle < steeringWheelAngle)
+                {
+                    steeringWheelAngle -= Mathf.Clamp(Mathf.Abs(steeringWheelAngle - iRDSCarControll.steeringWheelaAngle) * 0.999f, 0, 0.03f);
+                }
+                else if (iRDSCarControll.steeringWheelaAngle == 0)
+                {
+                    steeringWheelAngle = 0;
+                }
+                // Kept within -1..1; rotationAngle then maps that range to degrees of wheel
+                // rotation.
+                steeringWheelAngle = Mathf.Clamp(steeringWheelAngle, -1, 1);
+                handle.transform.eulerAngles = new Vector3(handle.transform.eulerAngles.x, handle.transform.eulerAngles.y, -(steeringWheelAngle * rotationAngle));
+            }
+            else
+            {
+                // In dynamics mode the wheel follows the first wheel's steering angle, blended by
+                // fixedDeltaTime*40. The result is set straight back into steeringWheelAngle, so
+                // each frame starts from the last target.
+                handle.transform.eulerAngles = new Vector3(handle.transform.eulerAngles.x, handle.transform.eulerAngles.y, Mathf.Lerp((-steeringWheelAngle * rotationAngle), (-(iRDSCarControll.GetIRDSWheels()[0].iRDSWheelSteeringAngle * rotationAngle)), Time.fixedDeltaTime * 40));
+                steeringWheelAngle = iRDSCarControll.GetIRDSWheels()[0].iRDSWheelSteeringAngle;
+            }
+        }
+    }
+
+    /// <summary>
+    /// brakeDelta ramps by brakeIntensityRate per call and is clamped to 0..5. At the default 0.2
+    /// it takes 25 frames to reach full glow and 25 to fade out. Negative input leaves it
+    /// unchanged.
+    /// </summary>
+    public void brakeLight(float brakeInput)
+    {
+
+        int cont = 0;
+        if (brakeInput > 0)
+        {
+            brakeDelta += brakeIntensityRate;
+        }
+        else if (brakeInput == 0)
+        {
+            brakeDelta -= brakeIntensityRate;
+        }
+        brakeDelta = Mathf.Clamp(brakeDelta, 0, 5);
+        if (brakeDelta > 0)
+        {
+            if (brakeLightsModel.Length > 0)
+            {
+                foreach (Transform brakeLight in brakeLightsModel)
+                {
+                    // brakeLightIndex[cont] picks the emissive material slot found by
+                    // getBrakeLights for this light.
+                    if (brakeLight.renderer && brakeLight.renderer.materials.Length > 0 && brakeLight.renderer.materials[brakeLightIndex[cont]])
+                    {
+                        brakeLight.renderer.materials[brakeLightIndex[cont]].SetFloat("_Intensity", brakeDelta);
+                    }
+                    cont++;
+                }
+                if (lensflareBSBrakeLights.Length > 0)
+                {
+                    foreach (LensFlare brakeLight in lensflareBSBrakeLights)
+                    {
+                        if (!brakeLight.enabled)
+                        {
+                            brakeLight.enabled = true;
+                        }
+                    }
+                }
+            }
+        }
+        else if (brakeDelta == 0)
+        {
+            cont = 0;
+            if (brakeLightsModel.Length > 0)
+            {
+                foreach (Transform brakeLight in brakeLightsModel)
+                {
+                    if (brakeLight.renderer && brakeLight.renderer.materials.Length > 0 && brakeLight.renderer.materials[brakeLightIndex[cont]])
+                    {
+                        brakeLight.renderer.materials[brakeLightIndex[cont]].SetFloat("_Intensity", brakeDelta);
+                    }
+                    cont++;
+                }
+                if (lensflareBSBrakeLights.Length > 0)
+                {
+                    foreach (LensFlare brakeLight in lensflareBSBrakeLights)
+                    {
+                        if (brakeLight.enabled)
+                        {
+                            brakeLight.enabled = false;
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    void tireModelVisuals()
+    {
+        int cont = 0;
+        // Cleared every frame and set again only by a wheel on grass or sand, so the sound flags
+        // stay true only while contact lasts.
+        iRDSCarControll.grassSound = false;
+        iRDSCarControll.gravelSound = false;
+     
+        foreach (IRDSWheel iRDSWheels in iRDSCarControll.GetIRDSWheels())
+        {
+            if(irdsSkidsmarks)
+            {
+                float SkidTime = Time.time - lastSkidTime[cont];
+                // Offsets the mark forward by the wheel's motion times the time since its last
+                // mark, so the mark lands where the wheel is now.
+                Vector3 posGhost = iRDSWheels.iRDSWheelLastPos * SkidTime;
+                WheelHit wheelHit = iRDSWheels.GetHit();
+                Collider coll = wheelHit.collider;
+                if (coll && coll.material)
+                {
+                    // A dynamicFriction of exactly 1 marks a surface that takes skids; any other
+                    // surface falls through to the grass and sand checks.
+                    if (coll.material.dynamicFriction == 1)
+                    {
+                       
+                        float slip = Mathf.Abs(iRDSWheels.iRDSWheelFSlip / iRDSWheels.iRDSWheelPSlip);
+                        // Smoke comes from wheel speed. With the default threshold of 0.5,
+                        // anything under about 7.15 gives no effects. At a speed of 20 the value
+                        // is 1.4 - 0.5 = 0.9.
+                        float smoke = (Mathf.Abs(iRDSWheels.iRDSWheelMPSpeed) * 0.07f) - skidEffectsThreshold;
+                        if (smoke > 0)
+                        {
+                            float offset = iRDSWheels.iRDSWheelTranformPos == "FR" | iRDSWheels.iRDSWheelTranformPos == "FL" ? BRFMag : BRRMag;
+                            // Limits marks to about one per physics step for each wheel.
+                            if (SkidTime > Time.fixedDeltaTime)
+                            {
+                                // Clamped to at least 0.35, so a wheel sliding sideways still
+                                // leaves a mark at 35% of full width.
+                                float prInvDir = Mathf.Clamp(Mathf.Abs(Vector3.Dot(iRDSWheels.iRDSWheelLastPos.normalized, iRDSWheels.GetIRDSWheelTransform().forward)), 0.35f, 1.0f);
+                                ChangeWheelEmission[cont] = irdsSkidsmarks.AddSkidMark(iRDSWheels.GetHit().point + posGhost + iRDSWheels.transform.right*offsetMultipler[cont], iRDSWheels.GetHit().normal, smoke - skidMarkThreshold, ChangeWheelEmission[cont], offset*prInvDir);
+                                lastSkidTime[cont] = Time.time;
+                            }
+                            // The extra smoke puff at the wheel model is only added when the slip
+                            // ratio is above 0.8.
+                            if (slip > 0.8f)
+                            {
+                                Vector3 pos1 = iRDSWheels.iRDSWheelGraphicModel.transform.position - iRDSWheels.iRDSWheelGraphicModel.transform.up * iRDSWheels.iRDSWheelRadius + iRDSWheels.iRDSWheelGraphicModel.transform.right * UnityEngine.Random.Range(-offset / 2, offset / 2);
+                                lastDeltaPos[cont] = irdsSkidsmarks.addSmoke(pos1, iRDSWheels.GetHit().normal, smoke - skidSmokeThreshold, iRDSWheels.iRDSWheelLastPos, iRDSWheels, lastDeltaPos[cont], lastSmokeTime[cont], iRDSWheels.iRDSWheelRadius, true);
+
+                            }
+                            Vector3 pos = iRDSWheels.GetHit().point + iRDSWheels.iRDSWheelGraphicModel.transform.right * UnityEngine.Random.Range(-offset / 2, offset / 2);
+                            lastDeltaPos[cont] = irdsSkidsmarks.addSmoke(pos, iRDSWheels.GetHit().normal, smoke - skidSmokeThreshold, iRDSWheels.iRDSWheelLastPos, iRDSWheels, lastDeltaPos[cont], lastSmokeTime[cont], iRDSWheels.iRDSWheelRadius, false);
+
+                            
+                            lastSmokeTime[cont] = Time.time;
+                        }
+                        else
+                        {
+                            // Resetting to -1 breaks the skid mark chain, so the next skid starts
+                            // a new strip.
+                            ChangeWheelEmission[cont] = -1;
+                        }
+                    }
+                    else if (iRDSWheels.iRDSWheelLastPos.magnitude > 0.1f)
+                    {
+                        if (coll)
+                        {
+                            // Off-track dust needs a higher speed: smoke only turns positive above
+                            // a magnitude of 10.
+                            float smoke = (Mathf.Abs(iRDSWheels.iRDSWheelLastPos.magnitude) * 0.07f) - 0.7f;
+                            if (coll.material.name.ToLower().Contains("grass"))
+                            {
+                                iRDSCarControll.grassSound = true;
+                                lastGrassPos[cont] = irdsSkidsmarks.addGrass(iRDSWheels.GetHit().point + iRDSWheels.transform.right * offsetMultipler[cont], iRDSWheels.GetHit().normal, smoke , iRDSWheels.iRDSWheelLastPos, iRDSWheels.GetIRDSWheelTransform(), lastGrassPos[cont], lastGrassTime[cont]);
+                            }
+                            if (coll.material.name.ToLower().Contains("sand"))
+                            {
+                                iRDSCarControll.gravelSound = true;
+                                lastPowderPos[cont] = irdsSkidsmarks.addPowder(iRDSWheels.GetHit().point + iRDSWheels.transform.right * offsetMultipler[cont], iRDSWheels.GetHit().normal, smoke , iRDSWheels.iRDSWheelLastPos, iRDSWheels.GetIRDSWheelTransform(), lastPowderPos[cont], lastGrassTime[cont]);
+                            }
+
+                        }
+                        lastGrassTime[cont] = Time.time;
+                        ChangeWheelEmission[cont] = -1;
+                    }
+                    else
+                    {
+                        // -1 marks the wheel as not moving for the next grass or powder call.
+                        lastGrassTime[cont] = -1;
+                        ChangeWheelEmission[cont] = -1;
+                    }
+                        
+                }
+            }
+            cont++;
+             //Basic Visuals.
+            if(iRDSWheels.iRDSWheelGraphicModel != null)
+            {
+                bool wheelLeftTest = iRDSWheels.iRDSWheelTranformPos == "RL" || iRDSWheels.iRDSWheelTranformPos == "FL" ? true : false;
+                // With DamperState 1 the model sits at its rest position; lower values drop it by
+                // a share of the suspension distance.
+                iRDSWheels.iRDSWheelGraphicModel.transform.localPosition = Vector3.up * ((iRDSWheels.iRDSWheelDamperState - 1) * iRDSWheels.iRDSWheelSuspensionDistance);
+                iRDSWheels.iRDSWheelGraphicModel.transform.localEulerAngles = new Vector3(Mathf.Rad2Deg * (iRDSWheels.iRDSWheelAngularVelocity), iRDSWheels.iRDSWheelYAngle * iRDSWheels.iRDSWheelSteeringAngle, 0);
+                // The camber sign is flipped on right-side wheels so both sides tilt the same way
+                // relative to the car.
+                float Cambercorrectangle = wheelLeftTest ? iRDSWheels.iRDSWheelCamberAngle:-iRDSWheels.iRDSWheelCamberAngle;
+                iRDSWheels.GetCamberTransform().localEulerAngles = new Vector3(0, 0, Cambercorrectangle);
+            }
+            if(iRDSWheels.iRDSWheelGraphicModelSteering != null)
+            {
+                iRDSWheels.iRDSWheelGraphicModelSteering.transform.localPosition = Vector3.up * (iRDSWheels.iRDSWheelDamperState - 1) * iRDSWheels.iRDSWheelSuspensionDistance;
+                float correctionangle = (iRDSWheels.iRDSWheelYAngle * iRDSWheels.iRDSWheelSteeringAngle);
+                iRDSWheels.iRDSWheelGraphicModelSteering.transform.localEulerAngles = new Vector3(0 , correctionangle, 0);
+            }
+        }
+
+    }
+	
+    /// <summary>
+    /// Returns, for each brake light model, the index of its material that uses the
+    /// Car/LightsEmmissive shader. If no material matches, the entry stays 0. Also builds
+    /// lensflareBSBrakeLights.
+    /// </summary>
+    int[] getBrakeLights()
+    {
+        int[] mirrorFirstCull;
+        int index = 0;
+        int index2 = 0;
+        int index3 = 0;
+        mirrorFirstCull = new int[brakeLightsModel.Length];
+        //it doesnt exist
+        if(brakeLightsModel.Length == 0)
+        {
+            return mirrorFirstCull;
+        }
+        //it exist
+        else
+        {
+            LensFlare[] brakeLightsLensFlarement;
+            // The second dimension comes from the first light's flare count, so every brake light
+            // is expected to hold the same number of LensFlares.
+            LensFlare[,] lensFlareMirrors = new LensFlare[brakeLightsModel.Length, brakeLightsModel[0].GetComponentsInChildren<LensFlare>().Length];
+            foreach (Transform brakeLight in brakeLightsModel)
+            {
+                brakeLightsLensFlarement = brakeLight.GetComponentsInChildren<LensFlare>();
+                index3 = brakeLightsLensFlarement.Length;
+                foreach (LensFlare brak in brakeLightsLensFlarement)
+                {
+                    lensFlareMirrors[index2, index] = brak;
+                    index++;
+                }
+                index = 0;
+                index2++;
+            }
+            lensflareBSBrakeLights = new LensFlare[lensFlareMirrors.Length];
+            //it sorts in order for capturing every one of lens flares ;)
+            int index4 = 0;
+            for (int i = 0; i < brakeLightsModel.Length; i++)
+            {
+                // index3 is the flare count of the last light processed, so this copy assumes
+                // every light has the same count.
+                for (int j = 0; j < index3; j++)
+                {
+                    lensflareBSBrakeLights[index4] = lensFlareMirrors[i, j];
+
+                    index4++;
+                }
+            }
+
+            index = 0;
+            index2 = 0;
+            if (brakeLightsModel.Length > 0)
+            {
+                
+                foreach (Transform brakeLight in brakeLightsModel)
+                {
+                    //here is the thing that what index has the brake light in the mirror
+                    index3 = 0;
+                    if (brakeLight.GetComponent<Renderer>())
+                    {
+                        foreach (Material brakeMaterial in brakeLight.renderer.materials)
+                        {
+                            if (brakeMaterial && brakeMaterial.shader.name.ToString() == "Car/LightsEmmissive" )
+                            {
+                                mirrorFirstCull[index] = index3;
+                            }
+                            index3++;
+                        }
+                    }
+                    index++;
+                }
+            }
+            return mirrorFirstCull;
+        }
+    }
+
+    void BackFireVisual()
+    {
+        if (backFireSystems.Length > 0)
+        {
+            // Fires on throttle lift above the limiter divided by 1.2, or while nitro is in use if
+            // useBackFireForNitro is set.
+            if ((drivetrain.engineRPM > drivetrain.IRDSengineRPMLimiter/1.2f && drivetrain.gasInput <0.25f) || (drivetrain.nitroFuel > 0 && drivetrain.useNitro && useBackFireForNitro == true))
+            {
+                // With no gas, size follows RPM. For example, 6000 RPM against a 7000 limiter
+                // gives 12/7000*0.2*745.6999 ≈ 0.26.
+                float size = ((drivetrain.gasInput == 0 ? drivetrain.engineRPM*0.002f : drivetrain.gasInput) / (drivetrain.IRDSengineRPMLimiter)) * 0.2f * 745.6999f;
+                float lightPower = size * lightMultiplier;
+                // Subtracting a random 0.001..1 s makes the gap between bursts random. Between
+                // bursts the lights flicker on and off each frame.
+                if ((Time.time - UnityEngine.Random.Range(0.001f, 1f)) > backFireTime)
+                {
+                    foreach (ParticleSystem backFires in backFireSystems)
+                    {
+                        backFires.startSize = size * particleMultiplier;
+                        backFires.enableEmission = true;
+                    }
+                    if (useBackFireLight == true)
+                    {
+                        foreach (Light backFireLightSP in backFireLights)
+                        {
+                            backFireLightSP.enabled = true;
+                            backFireLightSP.intensity = lightPower * 2;
+                        }
+                    }
+                    soundController.BackFire();
+                    backFireTime = Time.time;
+                }
+                else
+                {
+                    if (useBackFireLight == true)
+                    {
+                        foreach (Light backFireBlips in backFireLights)
+                        {
+                            if (backFireBlips.intensity == 0)
+                            {
+                                backFireBlips.intensity = lightPower * 2;
+                            }
+                            else
+                            {
+                                backFireBlips.intensity = 0;
+                            }
+                        }
+                    }
+                }
+            }
+            else
+            {
+                foreach (ParticleSystem backFires in backFireSystems)
+                {
+                    backFires.enableEmission = false;
+                }
+                if (useBackFireLight == true)
+                {
+                    foreach (Light backFireBlips in backFireLights)
+                    {
+                        backFireBlips.intensity = 0;
+                        backFireBlips.enabled = false;
+                    }
+                }
+            }
+        }
+    }
+}
