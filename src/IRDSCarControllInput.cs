@@ -90,6 +90,10 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 	private int FLindex, FRindex, RLindex, RRindex;
 	public bool inputDigital;
 
+	public bool enablePlayerInput;
+
+	public bool isSteeringWheelDynamics;
+
 	private float respawnTimer = 1.0f;
 
 	private float lastShiftTime;
@@ -198,12 +202,12 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 
 	public float GetMaxRpms ()
 	{
-		return drivetrain.RPM_MAX;
+		return drivetrain.maxRPM;
 	}
 
 	public float GetRpms ()
 	{
-		return drivetrain.currentRPM;
+		return drivetrain.rpm;
 	}
 
 	public float GetLastShiftTime()
@@ -370,12 +374,12 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 			{
 				if(wheel.wheelPosition == "FR" || wheel.wheelPosition == "FL")
 				{
-					wheel.massFraction = distRear / 2;
+					wheel.massInWheelFraction = distRear / 2;
 				}
 				
 				if(wheel.wheelPosition == "RR" || wheel.wheelPosition == "RL")
 				{
-					wheel.massFraction = distFront / 2;
+					wheel.massInWheelFraction = distFront / 2;
 				}
 				
 				wheel.SetSuspension();
@@ -389,7 +393,7 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 		CalcMassFraction();
 		if(drivetrain)
 		{
-			if(drivetrain.automaticGearbox && !drivetrain.automaticClucth)
+			if(drivetrain.automaticTransmission && !drivetrain.automaticClucth)
 			{
 				drivetrain.automaticClucth = true;
 			}
@@ -420,13 +424,13 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 			{
 				// Takes the steering limit of the last steered wheel in the array; SteerHelp
 				// divides by it.
-				angle = wheel.maxSteer != 0f ? wheel.maxSteer : angle;
+				angle = wheel.maxSteeringAngle != 0f ? wheel.maxSteeringAngle : angle;
 			}
 			
 			// Top speed in km/h from the max RPM, the final drive and the last gear ratio, using
 			// the radius of the first wheel; e.g. 6000 rpm, overall ratio 3, radius 0.3 m gives
 			// about 226.
-			topSpeed = drivetrain.RPM_MAX / (drivetrain.IrdsGearRatio * drivetrain.gears[drivetrain.gears.Length - 1]) * iRDSWheels[0].wheelR * 2 * 3.1415927f * 60 / 1000;
+			topSpeed = drivetrain.maxRPM / (drivetrain.finalDriveRatio * drivetrain.gearRatios[drivetrain.gearRatios.Length - 1]) * iRDSWheels[0].tireRadius * 2 * 3.1415927f * 60 / 1000;
 			}
 			else
 			{
@@ -487,13 +491,13 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 		//Align spline Accel visual with our calculted move
 		throttleInput += (accelBackup - throttleInput) * 0.16f;
 					
-		if(drivetrain.automaticGearbox){	
+		if(drivetrain.automaticTransmission){	
 			// Shifts up only with the RPM above the shift point, not in the gear at index 0, not
 			// already in the last gear, and not within ShiftSpeed seconds of the previous shift.
-			if(drivetrain.currentRPM >= drivetrain.RPM_MAX * drivetrain.shiftUpRpmPercent && drivetrain.currentGear != 0 && drivetrain.currentGear < drivetrain.gears.Length - 1 && Time.time - drivetrain.lastTimeShifted > drivetrain.ShiftSpeed) {
+			if(drivetrain.rpm >= drivetrain.maxRPM * drivetrain.shiftUpRpmPercent && drivetrain.gear != 0 && drivetrain.gear < drivetrain.gearRatios.Length - 1 && Time.time - drivetrain.lastTimeShifted > drivetrain.ShiftSpeed) {
 				shiftUp();
 			}
-			else if (drivetrain.currentRPM <= drivetrain.RPM_MAX * drivetrain.shiftDownRpmPercent && drivetrain.currentGear > 2 && Time.time - drivetrain.lastTimeShifted > drivetrain.ShiftSpeed) {
+			else if (drivetrain.rpm <= drivetrain.maxRPM * drivetrain.shiftDownRpmPercent && drivetrain.gear > 2 && Time.time - drivetrain.lastTimeShifted > drivetrain.ShiftSpeed) {
 				shiftDown();
 			}
 			
@@ -501,12 +505,12 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 			// a shift with a delay of 0.8 s lets through half the throttle.
 			var lastShiftDeltaTime = Mathf.Clamp01((Time.time - lastShiftTime) / shiftThrottleDelay);
 
-			if(drivetrain.currentGear > 2 && drivetrain.automaticGearbox){ 
+			if(drivetrain.gear > 2 && drivetrain.automaticTransmission){ 
 				throttleInput = throttleInput * lastShiftDeltaTime;
 			}						
 		}
 		
-		drivetrain.engineThrottle = Mathf.Clamp01(throttleInput);
+		drivetrain.EngineStall = Mathf.Clamp01(throttleInput);
 		drivetrain.useNitro = activateNitro;
 		
 		if(!drivetrain.automaticClucth)
@@ -524,9 +528,9 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 		
 		foreach(IRDSWheel wheel in iRDSWheels)
 		{
-			wheel.brakePedalInput = inputBrake;
-			wheel.HandBrakeInput = hBrakeInput;
-			wheel.steerInput = Mathf.Clamp(steer_h, -1,1);
+			wheel.BrakeK = inputBrake;
+			wheel.HandBrakeK = hBrakeInput;
+			wheel.steeringAngle = Mathf.Clamp(steer_h, -1,1);
 			// slipVelo is never reset here, so it carries the previous frame's average into this
 			// sum before dividing.
 			slipVelo += wheel.slipVelo;
@@ -537,7 +541,7 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 			}
 
 
-			if(wheel.normalForce==0){
+			if(wheel.GetNormalForce()==0){
 				onGround = false;			
 			}	
 			x++;
@@ -610,14 +614,14 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 		{
 			if(currentCarAngle > 3)
 			{
-				iRDSWheels[RRindex].brakePedalInput = Mathf.Clamp(1f * escFactor, 0f, 2000f / iRDSWheels[RRindex].rimWidth_MM);
+				iRDSWheels[RRindex].BrakeK = Mathf.Clamp(1f * escFactor, 0f, 2000f / iRDSWheels[RRindex].rimWidth_MM);
 				
 				escTriggered = true;
 			}
 			
 			if(currentCarAngle < -3)
 			{
-				iRDSWheels[RLindex].brakePedalInput = Mathf.Clamp(1f * escFactor, 0f, 2000f / iRDSWheels[RLindex].rimWidth_MM);
+				iRDSWheels[RLindex].BrakeK = Mathf.Clamp(1f * escFactor, 0f, 2000f / iRDSWheels[RLindex].rimWidth_MM);
 				
 				escTriggered = true;
 			}
@@ -630,13 +634,13 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 
 		if(carSpeed < tclMinSpeed) return accel;
 		
-		if(tclSlipLimit == 0 || !tclEnable || drivetrain.currentGear == 1) return accel;
+		if(tclSlipLimit == 0 || !tclEnable || drivetrain.gear == 1) return accel;
 	
 		tcslip = 0;
 		var max = float.MinValue;
-		foreach(IRDSWheel wheel in  drivetrain.IRDSDriveWheels)
+		foreach(IRDSWheel wheel in  drivetrain.driveWheels)
 		{
-			tcslip = Mathf.Max(Mathf.Abs(wheel.slipRatio / wheel.peakSlipRatio), Mathf.Abs(wheel.slipAngle / wheel.peakSlipAngle));
+			tcslip = Mathf.Max(Mathf.Abs(wheel.slipRatio / wheel.maxSlipBase), Mathf.Abs(wheel.slipAngle / wheel.maxAngleBase));
 									
 			if(tcslip > max)
 			{
@@ -662,7 +666,7 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 		steerHelpTriggered = false;
 		
 		// The counting loop is skipped in the gear at index 0 and when the help is off.
-		if(steerHelpFactor == 0 || !steerHelpEnable || drivetrain.currentGear == 0) return Mathf.Clamp(steer, -1, 1);
+		if(steerHelpFactor == 0 || !steerHelpEnable || drivetrain.gear == 0) return Mathf.Clamp(steer, -1, 1);
 
 		float slip = 0;
 		
@@ -670,9 +674,9 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 
 		foreach(IRDSWheel wheel in iRDSWheels)
 		{
-			if(wheel.maxSteer != 0)
+			if(wheel.maxSteeringAngle != 0)
 			{
-				slip += wheel.slipAngle / wheel.peakSlipAngle;
+				slip += wheel.slipAngle / wheel.maxAngleBase;
 				count += 1;
 			}
 		}

@@ -253,10 +253,10 @@ public class IRDSCarGUI : MonoBehaviour {
 					maxMass = carAI.maxTorque;
 
 					//turbo
-					if(irdsDrive.maxTurboBoost == 0 && turboGaugeGUITexture.enabled){
+					if(irdsDrive.growlPSI == 0 && turboGaugeGUITexture.enabled){
 						turboGaugeGUITexture.enabled = false;
 					}
-					else if(irdsDrive.maxTurboBoost > 0 && !turboGaugeGUITexture.enabled && turboGui){
+					else if(irdsDrive.growlPSI > 0 && !turboGaugeGUITexture.enabled && turboGui){
 						turboGaugeGUITexture.enabled = true;
 					}
 					else if(!turboGui){
@@ -277,7 +277,7 @@ public class IRDSCarGUI : MonoBehaviour {
 
 				rpm = irdsDrive.rpm;
 
-				mass = irdsDrive.carRigidBody.rigidbody.mass;
+				mass = irdsDrive.fuelTank.rigidbody.mass;
 				//AccelGUI
 				if(analogTachoBar){
 					getAccel();
@@ -366,13 +366,13 @@ public class IRDSCarGUI : MonoBehaviour {
 				if( irdsDrive != null ){
 					// No needle is drawn for a car with zero or negative max boost, and none when
 					// turboGui is off.
-					if(irdsDrive.maxTurboBoost != 0){
-						if(irdsDrive.maxTurboBoost > 0 && turboGui){
+					if(irdsDrive.growlPSI != 0){
+						if(irdsDrive.growlPSI > 0 && turboGui){
 							gaugeDisplay( needleTurboTex,  dialTurboPos, 
 							            turboGaugeDialscreenWidth, 
 							            turboGaugeDialscreenHeight, 
 							            dialTurboWidth, dialTurboHeight, 
-							            irdsDrive.turboBoost, irdsDrive.maxTurboBoost, 
+							            irdsDrive.turboAirPresure, irdsDrive.growlPSI, 
 							            topTurboAngle, stopTurboAngle, 
 							            needleTurboWidth, needleTurboHeight, needleCenterTurbo );
 						}
@@ -523,14 +523,14 @@ public class IRDSCarGUI : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// The bar width follows rpm over the drivetrain's own topRpm, not the topRpm field used by the
+	/// The bar width follows rpm over the drivetrain's maxRPM, not the topRpm field used by the
 	/// dial. For example, 3500 of 7000 gives half the width.
 	/// </summary>
 	void getAccel() {
 		tachoBarGUITexture.guiTexture.pixelInset = new Rect(	
 			dialPos.x * rpmBarDialscreenWidth, 
 			dialPos.y * rpmBarDialscreenHeight, 
-			dialRpmWidth * (rpm / irdsDrive.topRpm) * proportionalSize, 
+			dialRpmWidth * (rpm / irdsDrive.maxRPM) * proportionalSize, 
 			dialRpmHeight * proportionalSize);
 		
 	}
@@ -632,67 +632,67 @@ public class IRDSCarGUI : MonoBehaviour {
 	/// </summary>
 	void getTire(){
 		foreach (IRDSWheel rim in carAI.GetIRDSWheels()) {
-			if(rim.wheelCol == "FL")
+			if(rim.wheelPosition == "FL")
 			{
-				// While wear is under 1, the colour fades from blue to green. For example, 0.25
-				// wear gives b 0.75 and g 0.25.
-				if( rim.wearPercent < 1.0f )
+				// While the tyre temperature is under 1, the colour fades from blue to green. For
+				// example, 0.25 gives b 0.75 and g 0.25.
+				if( rim.tyreTemperature < 1.0f )
 				{
-					tireColor[0].b = 1.0f - rim.wearPercent;
-					tireColor[0].g = rim.wearPercent;
+					tireColor[0].b = 1.0f - rim.tyreTemperature;
+					tireColor[0].g = rim.tyreTemperature;
 					tireColor[0].r = 0.0f;
 				}
 				else{
-					// Once wear reaches 1, the colour goes from green to red as wearLeft[2] falls
-					// against treadDepth. For example, half the tread left gives r 0.5 and g 0.5.
-					tireColor[0].r = 1.0f - (rim.wearLeft[2] / rim.treadDepth);
-					tireColor[0].g = rim.wearLeft[2] / rim.treadDepth;
+					// Once the temperature reaches 1, the colour goes from green to red as wear lowers
+					// fCoefficients[2] against originalB2. For example, half of it gives r 0.5 and g 0.5.
+					tireColor[0].r = 1.0f - (rim.fCoefficients[2] / rim.originalB2);
+					tireColor[0].g = rim.fCoefficients[2] / rim.originalB2;
 					tireColor[0].b = 0.0f;
 				}
 				tireGUITexture[0].color = tireColor[0];
 			}
-			else if(rim.wheelCol == "FR") 
+			else if(rim.wheelPosition == "FR") 
 			{
-				if( rim.wearPercent < 1.0f )
+				if( rim.tyreTemperature < 1.0f )
 				{
-					tireColor[1].b = 1.0f - rim.wearPercent;
-					tireColor[1].g = rim.wearPercent;
+					tireColor[1].b = 1.0f - rim.tyreTemperature;
+					tireColor[1].g = rim.tyreTemperature;
 					tireColor[1].r = 0.0f;
 				}
 				else{
-					tireColor[1].r = 1.0f - (rim.wearLeft[2] / rim.treadDepth);
-					tireColor[1].g = rim.wearLeft[2] / rim.treadDepth;
+					tireColor[1].r = 1.0f - (rim.fCoefficients[2] / rim.originalB2);
+					tireColor[1].g = rim.fCoefficients[2] / rim.originalB2;
 					tireColor[1].b = 0.0f;
 				}
 				tireGUITexture[1].color = tireColor[1];
 
 			}
-			else if(rim.wheelCol == "RL") 
+			else if(rim.wheelPosition == "RL") 
 			{
-				if( rim.wearPercent < 1.0f )
+				if( rim.tyreTemperature < 1.0f )
 				{
-					tireColor[2].b = 1.0f - rim.wearPercent;
-					tireColor[2].g = rim.wearPercent;
+					tireColor[2].b = 1.0f - rim.tyreTemperature;
+					tireColor[2].g = rim.tyreTemperature;
 					tireColor[2].r = 0.0f;
 				}
 				else{
-					tireColor[2].r = 1.0f - (rim.wearLeft[2] / rim.treadDepth);
-					tireColor[2].g = rim.wearLeft[2] / rim.treadDepth;
+					tireColor[2].r = 1.0f - (rim.fCoefficients[2] / rim.originalB2);
+					tireColor[2].g = rim.fCoefficients[2] / rim.originalB2;
 					tireColor[2].b = 0.0f;
 				}
 				tireGUITexture[2].color = tireColor[2];
 			}
-			else if(rim.wheelCol == "RR") 
+			else if(rim.wheelPosition == "RR") 
 			{
-				if( rim.wearPercent < 1.0f )
+				if( rim.tyreTemperature < 1.0f )
 				{
-					tireColor[3].b = 1.0f - rim.wearPercent;
-					tireColor[3].g = rim.wearPercent;
+					tireColor[3].b = 1.0f - rim.tyreTemperature;
+					tireColor[3].g = rim.tyreTemperature;
 					tireColor[3].r = 0.0f;
 				}
 				else{
-					tireColor[3].r = 1.0f - (rim.wearLeft[2] / rim.treadDepth);
-					tireColor[3].g = rim.wearLeft[2] / rim.treadDepth;
+					tireColor[3].r = 1.0f - (rim.fCoefficients[2] / rim.originalB2);
+					tireColor[3].g = rim.fCoefficients[2] / rim.originalB2;
 					tireColor[3].b = 0.0f;
 				}
 				tireGUITexture[3].color = tireColor[3];

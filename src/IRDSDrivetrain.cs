@@ -498,9 +498,9 @@ public class IRDSDrivetrain : MonoBehaviour
 				// torque.
 				foreach	(IRDSWheel wheel in driveWheels)
 				{
-					wheel.addedEngineTorque = 0;
-					wheel.addedEngineInertia = 0;
-					wheel.addedDriveTorque = 0;
+					wheel.engineFrictionTorque = 0;
+					wheel.RRC = 0;
+					wheel.totalTorque = 0;
 				}
 				//Spin IRDSEngine
 				Vector3 torqueVector = -engineOrientation * torque;
@@ -523,11 +523,11 @@ public class IRDSDrivetrain : MonoBehaviour
 					// Locking pulls each wheel toward the mean wheel speed, more strongly at
 					// higher coefficients.
 					float locking = (averageVelocity - wheel.angularVelocity) * differentialLockCoefficient;
-					wheel.addedEngineTorque = drivetrainInertia * wheelProportion;
-					wheel.addedEngineInertia = frictionTorque * Mathf.Abs(GearRatio) * wheelProportion;
-					wheel.addedDriveTorque = torque * GearRatio * wheelProportion + locking * clutchInput;
+					wheel.engineFrictionTorque = drivetrainInertia * wheelProportion;
+					wheel.RRC = frictionTorque * Mathf.Abs(GearRatio) * wheelProportion;
+					wheel.totalTorque = torque * GearRatio * wheelProportion + locking * clutchInput;
 					//IRDSEngine Power Meter
-					outputValue += wheel.engineTorqueToAngular * wheelProportion;
+					outputValue += wheel.totalTorque * wheelProportion;
 				}
 				float test =0;
 				// The engine speed follows the wheel speed times the ratio, damped over about
@@ -699,7 +699,7 @@ public class IRDSDrivetrain : MonoBehaviour
 		if(!carController)
 		return drivetrain;
 
-		foreach(IRDSWheel wheel in carController.wheels)
+		foreach(IRDSWheel wheel in carController.iRDSWheels)
 		{
 			if(wheel.wheelPosition =="FR" || wheel.wheelPosition=="FL")
 				counterFront ++;
@@ -724,7 +724,7 @@ public class IRDSDrivetrain : MonoBehaviour
 		}
 
 		int x=0;
-		foreach(IRDSWheel wheel in carController.wheels)
+		foreach(IRDSWheel wheel in carController.iRDSWheels)
 		{
 			switch(pos)
 			{

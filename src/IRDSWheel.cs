@@ -108,6 +108,11 @@ public class IRDSWheel : MonoBehaviour {
 
 	public float torqueDist;
 
+	/// <summary>
+	/// Rim width in millimetres; caps the ESC brake at 2000 / width, and zero leaves it uncapped.
+	/// </summary>
+	public float rimWidth_MM;
+
 	public bool Fake_One;
 	public A.B wheelData;
 
@@ -779,7 +784,7 @@ public class IRDSWheel : MonoBehaviour {
 
 		Input = parent.GetComponent<IRDSCarControllInput>();
 		
-		torqueDist = Mathf.Clamp( transform.InverseTransformPoint(transform.parent.GetComponent<IRDSCarControllInput>().y.transform.position).y, 0.05f, 1 );
+		torqueDist = Mathf.Clamp( transform.InverseTransformPoint(transform.parent.GetComponent<IRDSCarControllInput>().COM.transform.position).y, 0.05f, 1 );
 			
 		// The collider must exist before SetSuspension, which also needs parentRigidBody.
 		wheelCol = gameObject.AddComponent<WheelCollider>();
@@ -1163,14 +1168,14 @@ public class IRDSWheel : MonoBehaviour {
 	/// </summary>
 	float absFilter( float brake){
 		// absTriggered is cleared on every call. Above a car speed of 6, the brake is released to
-		// zero when the normalized slip ratio × (1 - Input.u) exceeds 1. Example: Input.u 0.5 and
-		// slip at 2.5 times the peak give 1.25, so the brake is cut. An Input.u of 0 disables
-		// this.
+		// zero when the normalized slip ratio × (1 - absSlipLimit) exceeds 1. Example: absSlipLimit
+		// 0.5 and slip at 2.5 times the peak give 1.25, so the brake is cut. An absSlipLimit of 0
+		// disables this.
 		Input.absTriggered = false;
-		if(Input.u == 0 || !Input.absEnable || brake == 0){
+		if(Input.absSlipLimit == 0 || !Input.absEnable || brake == 0){
 			return brake;
 		} else {
-			if( Mathf.Abs(slipRatio/maxSlipBase) * (1-Input.u) > 1 && Input.GetCarSpeed() > 6 && brake > 0 ){
+			if( Mathf.Abs(slipRatio/maxSlipBase) * (1-Input.absSlipLimit) > 1 && Input.GetCarSpeed() > 6 && brake > 0 ){
 				Input.absTriggered = true;
 				return brake = 0;
 			}

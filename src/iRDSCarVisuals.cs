@@ -149,7 +149,7 @@ public class IRDSCarVisuals : MonoBehaviour {
         {
             // Sideways offset for a wheel's marks and dust: +offsetLimit for FR, -offsetLimit for
             // FL, -rearOffsetLimit for RL. Any other tag, RR included, gets +rearOffsetLimit.
-            offsetMultipler[index] = iRDSWheels.iRDSWheelTranformPos == "FR" ? offsetLimit : iRDSWheels.iRDSWheelTranformPos == "FL" ? offsetLimit *-1  : iRDSWheels.iRDSWheelTranformPos == "RL" ? rearOffsetLimit*-1: rearOffsetLimit;
+            offsetMultipler[index] = iRDSWheels.wheelPosition == "FR" ? offsetLimit : iRDSWheels.wheelPosition == "FL" ? offsetLimit *-1  : iRDSWheels.wheelPosition == "RL" ? rearOffsetLimit*-1: rearOffsetLimit;
             index++;
         }
 	}
@@ -175,15 +175,15 @@ public class IRDSCarVisuals : MonoBehaviour {
             {
                 // Moves the displayed angle toward the input by at most 0.03 per frame. With an
                 // input of 1 from rest, the full turn takes about 34 frames.
-                if (iRDSCarControll.steeringWheelaAngle > steeringWheelAngle)
+                if (iRDSCarControll.steerInput > steeringWheelAngle)
                 {
-                    steeringWheelAngle += Mathf.Clamp(Mathf.Abs(steeringWheelAngle - iRDSCarControll.steeringWheelaAngle) * 0.999f, 0f, 0.03f);
+                    steeringWheelAngle += Mathf.Clamp(Mathf.Abs(steeringWheelAngle - iRDSCarControll.steerInput) * 0.999f, 0f, 0.03f);
                 }
-                else if (iRDSCarControll.steeringWheelaAngle < steeringWheelAngle)
+                else if (iRDSCarControll.steerInput < steeringWheelAngle)
                 {
-                    steeringWheelAngle -= Mathf.Clamp(Mathf.Abs(steeringWheelAngle - iRDSCarControll.steeringWheelaAngle) * 0.999f, 0, 0.03f);
+                    steeringWheelAngle -= Mathf.Clamp(Mathf.Abs(steeringWheelAngle - iRDSCarControll.steerInput) * 0.999f, 0, 0.03f);
                 }
-                else if (iRDSCarControll.steeringWheelaAngle == 0)
+                else if (iRDSCarControll.steerInput == 0)
                 {
                     steeringWheelAngle = 0;
                 }
@@ -197,8 +197,8 @@ public class IRDSCarVisuals : MonoBehaviour {
                 // In dynamics mode the wheel follows the first wheel's steering angle, blended by
                 // fixedDeltaTime*40. The result is set straight back into steeringWheelAngle, so
                 // each frame starts from the last target.
-                handle.transform.eulerAngles = new Vector3(handle.transform.eulerAngles.x, handle.transform.eulerAngles.y, Mathf.Lerp((-steeringWheelAngle * rotationAngle), (-(iRDSCarControll.GetIRDSWheels()[0].iRDSWheelSteeringAngle * rotationAngle)), Time.fixedDeltaTime * 40));
-                steeringWheelAngle = iRDSCarControll.GetIRDSWheels()[0].iRDSWheelSteeringAngle;
+                handle.transform.eulerAngles = new Vector3(handle.transform.eulerAngles.x, handle.transform.eulerAngles.y, Mathf.Lerp((-steeringWheelAngle * rotationAngle), (-(iRDSCarControll.GetIRDSWheels()[0].steeringAngle * rotationAngle)), Time.fixedDeltaTime * 40));
+                steeringWheelAngle = iRDSCarControll.GetIRDSWheels()[0].steeringAngle;
             }
         }
     }
@@ -289,7 +289,7 @@ public class IRDSCarVisuals : MonoBehaviour {
                 float SkidTime = Time.time - lastSkidTime[cont];
                 // Offsets the mark forward by the wheel's motion times the time since its last
                 // mark, so the mark lands where the wheel is now.
-                Vector3 posGhost = iRDSWheels.iRDSWheelLastPos * SkidTime;
+                Vector3 posGhost = iRDSWheels.wheelVelo * SkidTime;
                 WheelHit wheelHit = iRDSWheels.GetHit();
                 Collider coll = wheelHit.collider;
                 if (coll && coll.material)
@@ -299,20 +299,20 @@ public class IRDSCarVisuals : MonoBehaviour {
                     if (coll.material.dynamicFriction == 1)
                     {
                        
-                        float slip = Mathf.Abs(iRDSWheels.iRDSWheelFSlip / iRDSWheels.iRDSWheelPSlip);
+                        float slip = Mathf.Abs(iRDSWheels.slipRatio / iRDSWheels.maxSlipBase);
                         // Smoke comes from wheel speed. With the default threshold of 0.5,
                         // anything under about 7.15 gives no effects. At a speed of 20 the value
                         // is 1.4 - 0.5 = 0.9.
-                        float smoke = (Mathf.Abs(iRDSWheels.iRDSWheelMPSpeed) * 0.07f) - skidEffectsThreshold;
+                        float smoke = (Mathf.Abs(iRDSWheels.slipVelo) * 0.07f) - skidEffectsThreshold;
                         if (smoke > 0)
                         {
-                            float offset = iRDSWheels.iRDSWheelTranformPos == "FR" | iRDSWheels.iRDSWheelTranformPos == "FL" ? BRFMag : BRRMag;
+                            float offset = iRDSWheels.wheelPosition == "FR" | iRDSWheels.wheelPosition == "FL" ? BRFMag : BRRMag;
                             // Limits marks to about one per physics step for each wheel.
                             if (SkidTime > Time.fixedDeltaTime)
                             {
                                 // Clamped to at least 0.35, so a wheel sliding sideways still
                                 // leaves a mark at 35% of full width.
-                                float prInvDir = Mathf.Clamp(Mathf.Abs(Vector3.Dot(iRDSWheels.iRDSWheelLastPos.normalized, iRDSWheels.GetIRDSWheelTransform().forward)), 0.35f, 1.0f);
+                                float prInvDir = Mathf.Clamp(Mathf.Abs(Vector3.Dot(iRDSWheels.wheelVelo.normalized, iRDSWheels.GetIRDSWheelTransform().forward)), 0.35f, 1.0f);
                                 ChangeWheelEmission[cont] = irdsSkidsmarks.AddSkidMark(iRDSWheels.GetHit().point + posGhost + iRDSWheels.transform.right*offsetMultipler[cont], iRDSWheels.GetHit().normal, smoke - skidMarkThreshold, ChangeWheelEmission[cont], offset*prInvDir);
                                 lastSkidTime[cont] = Time.time;
                             }
@@ -320,12 +320,12 @@ public class IRDSCarVisuals : MonoBehaviour {
                             // ratio is above 0.8.
                             if (slip > 0.8f)
                             {
-                                Vector3 pos1 = iRDSWheels.iRDSWheelGraphicModel.transform.position - iRDSWheels.iRDSWheelGraphicModel.transform.up * iRDSWheels.iRDSWheelRadius + iRDSWheels.iRDSWheelGraphicModel.transform.right * UnityEngine.Random.Range(-offset / 2, offset / 2);
-                                lastDeltaPos[cont] = irdsSkidsmarks.addSmoke(pos1, iRDSWheels.GetHit().normal, smoke - skidSmokeThreshold, iRDSWheels.iRDSWheelLastPos, iRDSWheels, lastDeltaPos[cont], lastSmokeTime[cont], iRDSWheels.iRDSWheelRadius, true);
+                                Vector3 pos1 = iRDSWheels.tireModel.transform.position - iRDSWheels.tireModel.transform.up * iRDSWheels.tireRadius + iRDSWheels.tireModel.transform.right * UnityEngine.Random.Range(-offset / 2, offset / 2);
+                                lastDeltaPos[cont] = irdsSkidsmarks.addSmoke(pos1, iRDSWheels.GetHit().normal, smoke - skidSmokeThreshold, iRDSWheels.wheelVelo, iRDSWheels, lastDeltaPos[cont], lastSmokeTime[cont], iRDSWheels.tireRadius, true);
 
                             }
-                            Vector3 pos = iRDSWheels.GetHit().point + iRDSWheels.iRDSWheelGraphicModel.transform.right * UnityEngine.Random.Range(-offset / 2, offset / 2);
-                            lastDeltaPos[cont] = irdsSkidsmarks.addSmoke(pos, iRDSWheels.GetHit().normal, smoke - skidSmokeThreshold, iRDSWheels.iRDSWheelLastPos, iRDSWheels, lastDeltaPos[cont], lastSmokeTime[cont], iRDSWheels.iRDSWheelRadius, false);
+                            Vector3 pos = iRDSWheels.GetHit().point + iRDSWheels.tireModel.transform.right * UnityEngine.Random.Range(-offset / 2, offset / 2);
+                            lastDeltaPos[cont] = irdsSkidsmarks.addSmoke(pos, iRDSWheels.GetHit().normal, smoke - skidSmokeThreshold, iRDSWheels.wheelVelo, iRDSWheels, lastDeltaPos[cont], lastSmokeTime[cont], iRDSWheels.tireRadius, false);
 
                             
                             lastSmokeTime[cont] = Time.time;
@@ -337,22 +337,22 @@ public class IRDSCarVisuals : MonoBehaviour {
                             ChangeWheelEmission[cont] = -1;
                         }
                     }
-                    else if (iRDSWheels.iRDSWheelLastPos.magnitude > 0.1f)
+                    else if (iRDSWheels.wheelVelo.magnitude > 0.1f)
                     {
                         if (coll)
                         {
                             // Off-track dust needs a higher speed: smoke only turns positive above
                             // a magnitude of 10.
-                            float smoke = (Mathf.Abs(iRDSWheels.iRDSWheelLastPos.magnitude) * 0.07f) - 0.7f;
+                            float smoke = (Mathf.Abs(iRDSWheels.wheelVelo.magnitude) * 0.07f) - 0.7f;
                             if (coll.material.name.ToLower().Contains("grass"))
                             {
                                 iRDSCarControll.grassSound = true;
-                                lastGrassPos[cont] = irdsSkidsmarks.addGrass(iRDSWheels.GetHit().point + iRDSWheels.transform.right * offsetMultipler[cont], iRDSWheels.GetHit().normal, smoke , iRDSWheels.iRDSWheelLastPos, iRDSWheels.GetIRDSWheelTransform(), lastGrassPos[cont], lastGrassTime[cont]);
+                                lastGrassPos[cont] = irdsSkidsmarks.addGrass(iRDSWheels.GetHit().point + iRDSWheels.transform.right * offsetMultipler[cont], iRDSWheels.GetHit().normal, smoke , iRDSWheels.wheelVelo, iRDSWheels.GetIRDSWheelTransform(), lastGrassPos[cont], lastGrassTime[cont]);
                             }
                             if (coll.material.name.ToLower().Contains("sand"))
                             {
                                 iRDSCarControll.gravelSound = true;
-                                lastPowderPos[cont] = irdsSkidsmarks.addPowder(iRDSWheels.GetHit().point + iRDSWheels.transform.right * offsetMultipler[cont], iRDSWheels.GetHit().normal, smoke , iRDSWheels.iRDSWheelLastPos, iRDSWheels.GetIRDSWheelTransform(), lastPowderPos[cont], lastGrassTime[cont]);
+                                lastPowderPos[cont] = irdsSkidsmarks.addPowder(iRDSWheels.GetHit().point + iRDSWheels.transform.right * offsetMultipler[cont], iRDSWheels.GetHit().normal, smoke , iRDSWheels.wheelVelo, iRDSWheels.GetIRDSWheelTransform(), lastPowderPos[cont], lastGrassTime[cont]);
                             }
 
                         }
@@ -370,23 +370,23 @@ public class IRDSCarVisuals : MonoBehaviour {
             }
             cont++;
              //Basic Visuals.
-            if(iRDSWheels.iRDSWheelGraphicModel != null)
+            if(iRDSWheels.tireModel != null)
             {
-                bool wheelLeftTest = iRDSWheels.iRDSWheelTranformPos == "RL" || iRDSWheels.iRDSWheelTranformPos == "FL" ? true : false;
+                bool wheelLeftTest = iRDSWheels.wheelPosition == "RL" || iRDSWheels.wheelPosition == "FL" ? true : false;
                 // With DamperState 1 the model sits at its rest position; lower values drop it by
                 // a share of the suspension distance.
-                iRDSWheels.iRDSWheelGraphicModel.transform.localPosition = Vector3.up * ((iRDSWheels.iRDSWheelDamperState - 1) * iRDSWheels.iRDSWheelSuspensionDistance);
-                iRDSWheels.iRDSWheelGraphicModel.transform.localEulerAngles = new Vector3(Mathf.Rad2Deg * (iRDSWheels.iRDSWheelAngularVelocity), iRDSWheels.iRDSWheelYAngle * iRDSWheels.iRDSWheelSteeringAngle, 0);
+                iRDSWheels.tireModel.transform.localPosition = Vector3.up * ((iRDSWheels.wearFactor - 1) * iRDSWheels.suspensionTravel);
+                iRDSWheels.tireModel.transform.localEulerAngles = new Vector3(Mathf.Rad2Deg * (iRDSWheels.wheelRotation), iRDSWheels.maxSteeringAngle * iRDSWheels.steeringAngle, 0);
                 // The camber sign is flipped on right-side wheels so both sides tilt the same way
                 // relative to the car.
-                float Cambercorrectangle = wheelLeftTest ? iRDSWheels.iRDSWheelCamberAngle:-iRDSWheels.iRDSWheelCamberAngle;
+                float Cambercorrectangle = wheelLeftTest ? iRDSWheels.camberAngle:-iRDSWheels.camberAngle;
                 iRDSWheels.GetCamberTransform().localEulerAngles = new Vector3(0, 0, Cambercorrectangle);
             }
-            if(iRDSWheels.iRDSWheelGraphicModelSteering != null)
+            if(iRDSWheels.caliperModel != null)
             {
-                iRDSWheels.iRDSWheelGraphicModelSteering.transform.localPosition = Vector3.up * (iRDSWheels.iRDSWheelDamperState - 1) * iRDSWheels.iRDSWheelSuspensionDistance;
-                float correctionangle = (iRDSWheels.iRDSWheelYAngle * iRDSWheels.iRDSWheelSteeringAngle);
-                iRDSWheels.iRDSWheelGraphicModelSteering.transform.localEulerAngles = new Vector3(0 , correctionangle, 0);
+                iRDSWheels.caliperModel.transform.localPosition = Vector3.up * (iRDSWheels.wearFactor - 1) * iRDSWheels.suspensionTravel;
+                float correctionangle = (iRDSWheels.maxSteeringAngle * iRDSWheels.steeringAngle);
+                iRDSWheels.caliperModel.transform.localEulerAngles = new Vector3(0 , correctionangle, 0);
             }
         }
 
@@ -476,11 +476,11 @@ public class IRDSCarVisuals : MonoBehaviour {
         {
             // Fires on throttle lift above the limiter divided by 1.2, or while nitro is in use if
             // useBackFireForNitro is set.
-            if ((drivetrain.engineRPM > drivetrain.IRDSengineRPMLimiter/1.2f && drivetrain.gasInput <0.25f) || (drivetrain.nitroFuel > 0 && drivetrain.useNitro && useBackFireForNitro == true))
+            if ((drivetrain.rpm > drivetrain.maxRPM/1.2f && drivetrain.EngineStall <0.25f) || (drivetrain.nitroFuel > 0 && drivetrain.useNitro && useBackFireForNitro == true))
             {
                 // With no gas, size follows RPM. For example, 6000 RPM against a 7000 limiter
                 // gives 12/7000*0.2*745.6999 ≈ 0.26.
-                float size = ((drivetrain.gasInput == 0 ? drivetrain.engineRPM*0.002f : drivetrain.gasInput) / (drivetrain.IRDSengineRPMLimiter)) * 0.2f * 745.6999f;
+                float size = ((drivetrain.EngineStall == 0 ? drivetrain.rpm*0.002f : drivetrain.EngineStall) / (drivetrain.maxRPM)) * 0.2f * 745.6999f;
                 float lightPower = size * lightMultiplier;
                 // Subtracting a random 0.001..1 s makes the gap between bursts random. Between
                 // bursts the lights flicker on and off each frame.

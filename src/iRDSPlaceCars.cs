@@ -233,11 +233,11 @@ public class IRDSPlaceCars : MonoBehaviour {
                 {
                     if (currentLevelSettings.controlDigital)
                     {
-                        cInput.controlDigital = true;
+                        cInput.inputDigital = true;
                     }
                     else
                     {
-                        cInput.controlDigital = false;
+                        cInput.inputDigital = false;
                     }
                     conAI.driverName = currentLevelSettings.playerName;
                     conAI.pitsAutopilot = currentLevelSettings.pitsAutoPilot;
@@ -245,7 +245,7 @@ public class IRDSPlaceCars : MonoBehaviour {
                     conAI.autoSteering = currentLevelSettings.autoSteering;
                     conAI.autoThrottle = currentLevelSettings.autoThrottle;
                     PCar.GetComponent<IRDSCarDamage>().disableDamage = currentLevelSettings.disableDamage;
-                    cInput.GetDrivetrain().automaticGearShifting = currentLevelSettings.automaticGearShifting;
+                    cInput.GetDrivetrain().automaticTransmission = currentLevelSettings.automaticGearShifting;
                     cInput.GetDrivetrain().automaticClucth = currentLevelSettings.automaticClutch;
                     cInput.startEngine = currentLevelSettings.startEngineOnStart;
 
@@ -312,11 +312,11 @@ public class IRDSPlaceCars : MonoBehaviour {
                 {
                     if (currentLevelSettings.otherPlayers[playerCounts - 1].controlDigital)
                     {
-                        cInput.controlDigital = true;
+                        cInput.inputDigital = true;
                     }
                     else
                     {
-                        cInput.controlDigital = false;
+                        cInput.inputDigital = false;
                     }
                     conAI.driverName = currentLevelSettings.otherPlayers[playerCounts - 1].playerName;
                     conAI.pitsAutopilot = currentLevelSettings.otherPlayers[playerCounts - 1].pitsAutoPilot;
@@ -324,7 +324,7 @@ public class IRDSPlaceCars : MonoBehaviour {
                     conAI.autoSteering = currentLevelSettings.otherPlayers[playerCounts - 1].autoSteering;
                     conAI.autoThrottle = currentLevelSettings.otherPlayers[playerCounts - 1].autoThrottle;
                     PCar.GetComponent<IRDSCarDamage>().disableDamage = currentLevelSettings.otherPlayers[playerCounts - 1].disableDamage;
-                    cInput.GetDrivetrain().automaticGearShifting = currentLevelSettings.otherPlayers[playerCounts - 1].automaticGearShifting;
+                    cInput.GetDrivetrain().automaticTransmission = currentLevelSettings.otherPlayers[playerCounts - 1].automaticGearShifting;
                     cInput.GetDrivetrain().automaticClucth = currentLevelSettings.otherPlayers[playerCounts - 1].automaticClutch;
                     cInput.startEngine = currentLevelSettings.otherPlayers[playerCounts - 1].startEngineOnStart;
 
@@ -427,7 +427,7 @@ public class IRDSPlaceCars : MonoBehaviour {
                 // AI cars never use the pits autopilot or digital control; those are player
                 // options.
                 conAI.pitsAutopilot = false;
-                cInput.controlDigital = false;
+                cInput.inputDigital = false;
                 cInput.GetDrivetrain().fuelConsumptionMultiplier = currentLevelSettings.fuelComsumptionMultiplier;
                 conAI.SetRespawnTimer(currentLevelSettings.respawnTime);
                 conAI.SetUnstuckTime(currentLevelSettings.unstuckTime);
@@ -686,11 +686,11 @@ public class IRDSPlaceCars : MonoBehaviour {
         // passed IRDSOtherPlayers only.
         if (controls.controlDigital)
         {
-            cInput.controlDigital = true;
+            cInput.inputDigital = true;
         }
         else
         {
-            cInput.controlDigital = false;
+            cInput.inputDigital = false;
         }
         conAI.driverName = controls.playerName;
         conAI.pitsAutopilot = controls.pitsAutoPilot;
@@ -698,7 +698,7 @@ public class IRDSPlaceCars : MonoBehaviour {
         conAI.autoSteering = controls.autoSteering;
         conAI.autoThrottle = controls.autoThrottle;
         newPlayer.GetComponent<IRDSCarDamage>().disableDamage = controls.disableDamage;
-        cInput.GetDrivetrain().automaticGearShifting = controls.automaticGearShifting;
+        cInput.GetDrivetrain().automaticTransmission = controls.automaticGearShifting;
         cInput.GetDrivetrain().automaticClucth = controls.automaticClutch;
         cInput.startEngine = controls.startEngineOnStart;
         if (playerControl)
@@ -772,7 +772,7 @@ public class IRDSPlaceCars : MonoBehaviour {
         conAI.enabled = true;
         conAI.threeWideStyle = currentLevelSettings.threeWideStyle;
         conAI.pitsAutopilot = false;
-        cInput.controlDigital = false;
+        cInput.inputDigital = false;
         cInput.GetDrivetrain().fuelConsumptionMultiplier = currentLevelSettings.fuelComsumptionMultiplier;
         conAI.SetRespawnTimer(currentLevelSettings.respawnTime);
         conAI.SetUnstuckTime(currentLevelSettings.unstuckTime);

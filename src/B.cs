@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace A
+{
+	/// <summary>
+	/// Type of IRDSWheel.wheelData.
+	/// </summary>
+	public class B
+	{
+	}
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// A car's crash, backfire and scratch sounds; scratchVolume is raised and lowered by
+/// IRDSCarDamage.
+/// </summary>
+public class IRDSSoundController : MonoBehaviour
+{
+	public float scratchVolume;
+	public AudioSource crashSound;
+	public AudioSource backFireSound;
+	public AudioSource scratchSound;
+
+	void Update()
+	{
+		scratchVolume = Mathf.Clamp01(scratchVolume);
+		scratchSound.volume = scratchVolume;
+	}
+
+	public void Crash(float volume)
+	{
+		crashSound.volume = volume;
+		crashSound.Play();
+	}
+
+	public void BackFire()
+	{
+		backFireSound.Play();
+	}
+}
