@@ -41,7 +41,7 @@ namespace UnityEngine
 			float force = suspensionSpring.spring * (compression - suspensionSpring.targetPosition * suspensionDistance) + suspensionSpring.damper * compressionSpeed;
 			if (compression > suspensionDistance && body)
 			{
-				force += body.mass * (200 * (compression - suspensionDistance) + 10 * compressionSpeed);
+				force += body.mass * (100 * (compression - suspensionDistance) + 3 * compressionSpeed);
 			}
 			hit.force = Mathf.Max(force, 0);
 			return true;

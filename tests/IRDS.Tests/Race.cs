@@ -1,0 +1,36 @@
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in keeps its scene in static state, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Shared steps: the example's scene, played, and the cars it placed.
+/// </summary>
+public static class Race
+{
+	/// <summary>
+	/// Builds the example scene (edit mode), lets the caller change it, then plays one frame.
+	/// </summary>
+	public static RaceScene Start(System.Action<RaceScene> arrange = null)
+	{
+		RaceScene scene = RaceScene.Build();
+		if (arrange != null)
+		{
+			arrange(scene);
+		}
+		Host.Play();
+		Host.Step(1);
+		return scene;
+	}
+
+	public static IRDSCarControllerAI[] Cars()
+	{
+		return Object.FindObjectsOfType(typeof(IRDSCarControllerAI)) as IRDSCarControllerAI[];
+	}
+
+	public static IRDSCarControllerAI Player()
+	{
+		return IRDSStatistics.GN;
+	}
+}
