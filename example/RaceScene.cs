@@ -165,6 +165,7 @@ public class RaceScene
 		body.mass = 1200;
 		IRDSCarControllInput input = car.AddComponent<IRDSCarControllInput>();
 		input.COM = Child(car, "COM", new Vector3(0, -0.1f, 0)).transform;
+		input.tclSlipLimit = 0.5f;
 		IRDSDrivetrain drivetrain = car.AddComponent<IRDSDrivetrain>();
 		drivetrain.gearRatios = new float[] { -3.5f, 0, 3.5f, 2.2f, 1.5f, 1.1f, 0.9f };
 		drivetrain.gearWanted = 2;
