@@ -45,7 +45,7 @@ public class RaceScene
 		for (int i = 0; i < gridSlots; i++)
 		{
 			Transform slot = new GameObject("Slot" + i).transform;
-			slot.position = new Vector3(i % 2 == 0 ? -3 : 3, 0.36f, -8 * i);
+			slot.position = new Vector3(4 * i, 0.36f, 0);
 			slot.parent = scene.placeCars.FO;
 		}
 		scene.statistics = new GameObject("Statistics").AddComponent<IRDSStatistics>();
