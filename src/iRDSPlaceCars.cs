@@ -658,9 +658,10 @@ public class IRDSPlaceCars : MonoBehaviour {
         IRDSPlayerControls playerControl = newPlayer.GetComponent<IRDSPlayerControls>();
         cInput.enablePlayerInput = true;
         
-        // The new player takes the next player number, after those placed at the start.
-        conAI.playerNumber = playerCounts;
+        // The new player takes the next player number, after those placed at the start; Awake
+        // leaves playerCounts at the last player's number.
         playerCounts++;
+        conAI.playerNumber = playerCounts;
         
         conAI.enabled = true;
         cInput.GetDrivetrain().fuelConsumptionMultiplier = currentLevelSettings.fuelComsumptionMultiplier;

@@ -33,4 +33,12 @@ public static class Race
 	{
 		return IRDSStatistics.GN;
 	}
+
+	/// <summary>
+	/// The colour of the car's body paint.
+	/// </summary>
+	public static Color Paint(Component car)
+	{
+		return car.GetComponentsInChildren<MeshRenderer>()[0].material.color;
+	}
 }
