@@ -180,6 +180,7 @@ public class RaceScene
 			IRDSWheel wheel = wheelObject.AddComponent<IRDSWheel>();
 			wheel.wheelPosition = positions[i];
 			wheel.maxSteeringAngle = i < 2 ? 28 : 0;
+			wheel.handBrakeFrictionTorque = i < 2 ? 0 : 3000;
 			wheel.tireModel = Child(wheelObject, "Tyre" + positions[i], Vector3.zero);
 			input.iRDSWheels[i] = wheel;
 		}

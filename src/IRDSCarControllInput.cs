@@ -526,13 +526,12 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 		
 		onGround = true;
 		
+		slipVelo = 0;
 		foreach(IRDSWheel wheel in iRDSWheels)
 		{
 			wheel.BrakeK = inputBrake;
 			wheel.HandBrakeK = hBrakeInput;
 			wheel.steeringAngle = Mathf.Clamp(steer_h, -1,1);
-			// slipVelo is never reset here, so it carries the previous frame's average into this
-			// sum before dividing.
 			slipVelo += wheel.slipVelo;
 			
 			if(wheel.GetHit().collider != null)

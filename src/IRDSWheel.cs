@@ -1297,19 +1297,19 @@ public class IRDSWheel : MonoBehaviour {
 	/// update max value.
 	/// </summary>
 	void UpdateMaxSlips(){
-		// Index = load × 100 / maxSpring, interpolated toward the next entry. Example: maxSpring
-		// 4905 and load 2452.5 N give 50. Loads below maxSpring/100 use entry 0, and loads at or
-		// past 99 % use the last entry.
-		int index = (int)(tireSupportedWeightN*slipA.Length/maxSpring); // get the current index
-		if(index == 0){ // first one
+		// Entry k holds load (k+1) × maxSpring / 100, so index = load × 100 / maxSpring - 1,
+		// interpolated toward the next entry. Example: maxSpring 4905 and load 2452.5 N give 49.
+		// Loads up to maxSpring/100 use entry 0, and loads at or past maxSpring use the last entry.
+		int index = (int)(tireSupportedWeightN*slipA.Length/maxSpring - 1); // get the current index
+		if(index < 0){ // first one
 			maxSlipBase = slipR[0];
 			maxAngleBase = slipA[0];
 		} else if(index > slipA.Length - 2) { // last one
 			maxSlipBase = slipR[slipA.Length - 1];
 			maxAngleBase = slipA[slipA.Length - 1];
 		} else {
-			float left = index*maxSpring/slipA.Length;
-			float right = (index+1)*maxSpring/slipA.Length;
+			float left = (index+1)*maxSpring/slipA.Length;
+			float right = (index+2)*maxSpring/slipA.Length;
 			// blend between 2 values (linear interpolation
 			maxSlipBase = Mathf.Lerp(slipR[index], slipR[index+1], (tireSupportedWeightN-left)/(right-left));
 			maxAngleBase = Mathf.Lerp(slipA[index], slipA[index+1], (tireSupportedWeightN-left)/(right-left));
