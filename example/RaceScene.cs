@@ -182,11 +182,14 @@ public class RaceScene
 			wheel.maxSteeringAngle = i < 2 ? 28 : 0;
 			wheel.handBrakeFrictionTorque = i < 2 ? 0 : 3000;
 			wheel.tireModel = Child(wheelObject, "Tyre" + positions[i], Vector3.zero);
+			wheel.caliperModel = Child(wheelObject, "Caliper" + positions[i], Vector3.zero);
 			input.iRDSWheels[i] = wheel;
 		}
 		drivetrain.SetDrivetrain(1);
 		IRDSCarDamage damage = car.AddComponent<IRDSCarDamage>();
-		damage.optionalTransformList = new Transform[] { Part(car, "Bumper", new Vector3(0, 0, 2.1f), new Vector3(1.6f, 0.2f, 0.2f), paint).transform };
+		GameObject bumper = Part(car, "Bumper", new Vector3(0, 0, 2.1f), new Vector3(1.6f, 0.2f, 0.2f), paint);
+		bumper.AddComponent<MeshCollider>().sharedMesh = bumper.GetComponent<MeshFilter>().sharedMesh;
+		damage.optionalTransformList = new Transform[] { bumper.transform };
 		IRDSCarVisuals visuals = car.AddComponent<IRDSCarVisuals>();
 		visuals.handle = Child(car, "SteeringWheel", new Vector3(-0.4f, 0.4f, 0.5f));
 		visuals.rotationAngle = 90;

@@ -308,9 +308,8 @@ public class IRDSCarDamage : MonoBehaviour
                 // scrape.
                 if (otherCollider.GetType() != typeof(WheelCollider) && thisCollider.GetType() != typeof(WheelCollider))
                 {
-                    // combinedVelocity is never reset inside the loop, so each contact adds to the
-                    // total from earlier contacts.
-                    combinedVelocity += thisCollider.attachedRigidbody.GetPointVelocity(contact.point);
+                    // Each contact takes its own relative velocity.
+                    combinedVelocity = thisCollider.attachedRigidbody.GetPointVelocity(contact.point);
                     if (contact.otherCollider && contact.otherCollider.attachedRigidbody)
                     {
                         combinedVelocity -= contact.otherCollider.attachedRigidbody.GetPointVelocity(contact.point);
@@ -369,7 +368,7 @@ public class IRDSCarDamage : MonoBehaviour
                     relativeVelocity = collision.relativeVelocity;
                     if (otherCollider.GetType() != typeof(WheelCollider) && thisCollider.GetType() != typeof(WheelCollider))
                     {
-                        combinedVelocity += thisCollider.attachedRigidbody.GetPointVelocity(contact.point);
+                        combinedVelocity = thisCollider.attachedRigidbody.GetPointVelocity(contact.point);
                         if (contact.otherCollider && contact.otherCollider.attachedRigidbody)
                         {
                             combinedVelocity -= contact.otherCollider.attachedRigidbody.GetPointVelocity(contact.point);
@@ -523,7 +522,7 @@ public class IRDSCarDamage : MonoBehaviour
             localForce = thisTransform.InverseTransformDirection(force);
             foreach (ContactPoint contact in originPos)
             {
-                if (contact.thisCollider.GetType().ToString() != "WheelCollider")
+                if (contact.thisCollider.GetType() != typeof(WheelCollider))
                 {
                     localOriginPos = thisTransform.InverseTransformPoint(contact.point);
                     if (localOriginPos.magnitude < demolutionRange)

@@ -71,8 +71,9 @@ namespace UnityEngine
 			{
 				d += 360.0;
 			}
+			// Within a thousandth of a degree of a full turn reads as 0.
 			float f = (float)d;
-			return f >= 360f ? 0f : f;
+			return f >= 359.999f ? 0f : f;
 		}
 
 		/// <summary>Rotation of the given degrees around the axis.</summary>

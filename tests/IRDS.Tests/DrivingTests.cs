@@ -6,51 +6,19 @@ using Xunit;
 
 public class DrivingTests
 {
-	/// <summary>
-	/// The example scene with the player's car alone on the grid.
-	/// </summary>
-	static IRDSCarControllerAI Solo(Action<RaceScene> arrange = null)
-	{
-		Race.Start(s =>
-		{
-			s.settings.numberOfAiCars = 0;
-			if (arrange != null)
-			{
-				arrange(s);
-			}
-		});
-		return Race.Player();
-	}
-
 	static IRDSDrivetrain Drivetrain(IRDSCarControllerAI car)
 	{
 		return car.GetCarInputs().GetDrivetrain();
 	}
 
-	/// <summary>
-	/// Holds the keys for that many frames, then lets them go.
-	/// </summary>
-	static void Hold(int frames, params KeyCode[] keys)
-	{
-		foreach (KeyCode key in keys)
-		{
-			Input.SetKey(key, true);
-		}
-		Host.Step(frames);
-		foreach (KeyCode key in keys)
-		{
-			Input.SetKey(key, false);
-		}
-	}
-
 	[Fact]
 	public void TheStartKeyCranksTheEngineThenItIdles()
 	{
-		IRDSCarControllerAI car = Solo(s => s.settings.startEngineOnStart = false);
+		IRDSCarControllerAI car = Race.Solo(s => s.settings.startEngineOnStart = false);
 		IRDSDrivetrain drivetrain = Drivetrain(car);
 		Host.Step(25);
 		Assert.Equal(0, drivetrain.rpm);
-		Hold(1, KeyCode.Q);
+		Race.Hold(1, KeyCode.Q);
 		Host.Step(20);
 		Assert.True(drivetrain.startEngine);
 		Assert.Equal(0, drivetrain.rpm);
@@ -64,7 +32,7 @@ public class DrivingTests
 	[Fact]
 	public void ARunningEngineIgnoresTheStarterAndStallsOnAnEmptyTank()
 	{
-		IRDSDrivetrain drivetrain = Drivetrain(Solo());
+		IRDSDrivetrain drivetrain = Drivetrain(Race.Solo());
 		Host.Step(100);
 		drivetrain.StartEngine();
 		Assert.False(drivetrain.startEngine);
@@ -77,7 +45,7 @@ public class DrivingTests
 	[Fact]
 	public void HoldingTheThrottleDrivesForwardAndShiftsUpThroughNeutral()
 	{
-		IRDSCarControllerAI car = Solo();
+		IRDSCarControllerAI car = Race.Solo();
 		IRDSDrivetrain drivetrain = Drivetrain(car);
 		IRDSCarControllInput input = car.GetCarInputs();
 		float expectedTop = drivetrain.maxRPM / (drivetrain.finalDriveRatio * drivetrain.gearRatios[drivetrain.gearRatios.Length - 1]) * input.iRDSWheels[0].tireRadius * 2 * 3.1415927f * 60 / 1000;
@@ -111,7 +79,7 @@ public class DrivingTests
 	[Fact]
 	public void LowRpmShiftsDownThroughNeutralToFirstGear()
 	{
-		IRDSDrivetrain drivetrain = Drivetrain(Solo());
+		IRDSDrivetrain drivetrain = Drivetrain(Race.Solo());
 		Host.Step(100);
 		drivetrain.gear = drivetrain.gearWanted = 4;
 		List<int> gears = new List<int> { 4 };
@@ -130,7 +98,7 @@ public class DrivingTests
 	[Fact]
 	public void ManualShiftsMoveOneGearAndStayInTheBox()
 	{
-		IRDSCarControllerAI car = Solo(s => s.settings.automaticGearShifting = false);
+		IRDSCarControllerAI car = Race.Solo(s => s.settings.automaticGearShifting = false);
 		IRDSDrivetrain drivetrain = Drivetrain(car);
 		Host.Step(60);
 		car.GetCarInputs().shiftUp();
@@ -154,7 +122,7 @@ public class DrivingTests
 	[Fact]
 	public void WithoutTheAutomaticClutchAShiftNeedsTheClutchUnder03()
 	{
-		IRDSCarControllerAI car = Solo(s =>
+		IRDSCarControllerAI car = Race.Solo(s =>
 		{
 			s.settings.automaticGearShifting = false;
 			s.settings.automaticClutch = false;
@@ -176,10 +144,10 @@ public class DrivingTests
 	[InlineData(KeyCode.Space)]
 	public void TheBrakeAndTheHandbrakeStopTheCarAndHoldIt(KeyCode brake)
 	{
-		IRDSCarControllerAI car = Solo();
-		Hold(200, KeyCode.UpArrow);
+		IRDSCarControllerAI car = Race.Solo();
+		Race.Hold(200, KeyCode.UpArrow);
 		Assert.True(car.GetCarSpeed() > 8);
-		Hold(300, brake);
+		Race.Hold(300, brake);
 		Assert.True(car.GetCarSpeed() < 0.5f);
 		Input.SetKey(brake, true);
 		Host.Step(50);
@@ -191,9 +159,9 @@ public class DrivingTests
 	[InlineData(KeyCode.RightArrow, 1)]
 	public void TheSteeringKeysTurnTheCarTheirWay(KeyCode key, int side)
 	{
-		IRDSCarControllerAI car = Solo();
-		Hold(100, KeyCode.UpArrow);
-		Hold(100, KeyCode.UpArrow, key);
+		IRDSCarControllerAI car = Race.Solo();
+		Race.Hold(100, KeyCode.UpArrow);
+		Race.Hold(100, KeyCode.UpArrow, key);
 		Assert.True(car.transform.forward.x * side > 0.1f);
 		Input.SetKey(key, true);
 		Host.Step(1);
@@ -213,7 +181,7 @@ public class DrivingTests
 	[InlineData("steer", false)]
 	public void EachDrivingAidActsUnlessSwitchedOff(string aid, bool on)
 	{
-		IRDSCarControllerAI car = Solo();
+		IRDSCarControllerAI car = Race.Solo();
 		IRDSCarControllInput input = car.GetCarInputs();
 		input.absEnable = on || aid != "abs";
 		input.tclEnable = on || aid != "tcl";
@@ -251,8 +219,8 @@ public class DrivingTests
 	[InlineData(false)]
 	public void FuelDrainsWhileTheEngineWorksUnlessConsumptionIsOff(bool consume)
 	{
-		IRDSDrivetrain drivetrain = Drivetrain(Solo(s => s.carPrefab.GetComponent<IRDSDrivetrain>().fuelConsume = consume));
-		Hold(150, KeyCode.UpArrow);
+		IRDSDrivetrain drivetrain = Drivetrain(Race.Solo(s => s.carPrefab.GetComponent<IRDSDrivetrain>().fuelConsume = consume));
+		Race.Hold(150, KeyCode.UpArrow);
 		Assert.Equal(consume, drivetrain.fuelTank.rigidbody.mass < 50);
 	}
 
@@ -261,7 +229,7 @@ public class DrivingTests
 	[InlineData(0.2f, 1.1f)]
 	public void NitroRaisesTheTorqueByItsFactorUntilItRunsOut(float durability, float factor)
 	{
-		IRDSCarControllerAI car = Solo(s => s.settings.activateNitro = true);
+		IRDSCarControllerAI car = Race.Solo(s => s.settings.activateNitro = true);
 		IRDSDrivetrain drivetrain = Drivetrain(car);
 		drivetrain.nitroBoostDurability = durability;
 		Host.Step(150);
@@ -282,10 +250,10 @@ public class DrivingTests
 	[Fact]
 	public void TurboPressureFollowsRpmAndRaisesPowerAndTorque()
 	{
-		IRDSDrivetrain drivetrain = Drivetrain(Solo());
+		IRDSDrivetrain drivetrain = Drivetrain(Race.Solo());
 		Host.Step(100);
 		Assert.Equal(0, drivetrain.turboAirPresure);
-		Hold(200, KeyCode.UpArrow);
+		Race.Hold(200, KeyCode.UpArrow);
 		Assert.InRange(drivetrain.turboAirPresure, 1, drivetrain.growlPSI);
 		float boost = (14.7f + drivetrain.turboAirPresure) / 14.7f;
 		Assert.Equal(drivetrain.GetOriginalTorque() * boost, drivetrain.maxTorque, 2);
@@ -295,7 +263,7 @@ public class DrivingTests
 	[Fact]
 	public void TheDrivetrainLayoutPicksTheDriveWheelsAndNamesThem()
 	{
-		IRDSDrivetrain drivetrain = Drivetrain(Solo());
+		IRDSDrivetrain drivetrain = Drivetrain(Race.Solo());
 		Assert.Equal("FWD", drivetrain.SetDrivetrain(0));
 		Assert.Equal(new[] { "FL", "FR" }, drivetrain.driveWheels.Select(w => w.wheelPosition));
 		Assert.Equal("FWD", drivetrain.GetDrivetrain());
@@ -316,7 +284,7 @@ public class DrivingTests
 	[InlineData("no wear")]
 	public void SlidingOnTheTrackWarmsThenWearsTheTyresToTheFloor(string surface)
 	{
-		IRDSCarControllerAI car = Solo(s =>
+		IRDSCarControllerAI car = Race.Solo(s =>
 		{
 			s.carPrefab.GetComponent<IRDSCarControllInput>().tclEnable = false;
 			foreach (IRDSWheel w in s.carPrefab.GetComponentsInChildren<IRDSWheel>())
@@ -331,7 +299,7 @@ public class DrivingTests
 		});
 		IRDSWheel rear = car.GetIRDSWheels()[2];
 		float grip = rear.fCoefficients[2];
-		Hold(150, KeyCode.UpArrow);
+		Race.Hold(150, KeyCode.UpArrow);
 		if (surface == "track")
 		{
 			Assert.Equal(1, rear.tyreTemperature);
@@ -349,7 +317,7 @@ public class DrivingTests
 	[Fact]
 	public void TheSuspensionFollowsTheMassFractionAndIsRedoneWhilePlaying()
 	{
-		IRDSCarControllerAI car = Solo();
+		IRDSCarControllerAI car = Race.Solo();
 		IRDSWheel wheel = car.GetIRDSWheels()[0];
 		WheelCollider collider = wheel.GetComponent<WheelCollider>();
 		float spring = car.GetComponent<Rigidbody>().mass * wheel.massInWheelFraction * 9.81f * wheel.springForceRatio;
@@ -370,7 +338,7 @@ public class DrivingTests
 	[Fact]
 	public void CoefficientSettersTakeOnlyFullArraysAndResetTheWearReference()
 	{
-		IRDSWheel wheel = Solo().GetIRDSWheels()[0];
+		IRDSWheel wheel = Race.Solo().GetIRDSWheels()[0];
 		float[] shortArray = { 1, 2, 3 };
 		float[] longitudinal = (float[])wheel.fCoefficients.Clone();
 		wheel.SetBCoefficients(shortArray);
@@ -430,7 +398,7 @@ public class DrivingTests
 	[InlineData(true, false)]
 	public void PlayerControlsDriveFromKeysOrAxesOnlyWithPlayerInput(bool digital, bool playerInput)
 	{
-		IRDSCarControllerAI car = Solo(s =>
+		IRDSCarControllerAI car = Race.Solo(s =>
 		{
 			s.settings.controlDigital = digital;
 			s.settings.automaticGearShifting = false;
@@ -446,7 +414,7 @@ public class DrivingTests
 		float throttle = playerInput ? (digital ? 1 : 0.5f) : 0;
 		Assert.Equal(throttle, input.throttleInput);
 		Assert.Equal(playerInput ? (digital ? 1 : -0.3f) : 0, input.steerInput);
-		Hold(3, KeyCode.A);
+		Race.Hold(3, KeyCode.A);
 		Assert.Equal(playerInput ? 3 : 2, input.GetDrivetrain().gearWanted);
 		Input.SetButton("ShiftDown", true);
 		Host.Step(3);
@@ -456,7 +424,7 @@ public class DrivingTests
 	[Fact]
 	public void TheControllersSlipIsTheWheelsAverage()
 	{
-		IRDSCarControllerAI car = Solo();
+		IRDSCarControllerAI car = Race.Solo();
 		Host.Step(60);
 		foreach (IRDSWheel wheel in car.GetIRDSWheels())
 		{
@@ -470,7 +438,7 @@ public class DrivingTests
 	[Fact]
 	public void ThePeakSlipsComeFromTheTableEntryOfTheLoad()
 	{
-		IRDSCarControllerAI car = Solo(s =>
+		IRDSCarControllerAI car = Race.Solo(s =>
 		{
 			foreach (IRDSWheel w in s.carPrefab.GetComponentsInChildren<IRDSWheel>())
 			{

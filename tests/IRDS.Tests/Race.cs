@@ -41,4 +41,36 @@ public static class Race
 	{
 		return car.GetComponentsInChildren<MeshRenderer>()[0].material.color;
 	}
+
+	/// <summary>
+	/// The example scene with the player's car alone on the grid.
+	/// </summary>
+	public static IRDSCarControllerAI Solo(System.Action<RaceScene> arrange = null)
+	{
+		Start(s =>
+		{
+			s.settings.numberOfAiCars = 0;
+			if (arrange != null)
+			{
+				arrange(s);
+			}
+		});
+		return Player();
+	}
+
+	/// <summary>
+	/// Holds the keys for that many frames, then lets them go.
+	/// </summary>
+	public static void Hold(int frames, params KeyCode[] keys)
+	{
+		foreach (KeyCode key in keys)
+		{
+			Input.SetKey(key, true);
+		}
+		Host.Step(frames);
+		foreach (KeyCode key in keys)
+		{
+			Input.SetKey(key, false);
+		}
+	}
 }
