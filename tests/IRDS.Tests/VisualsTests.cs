@@ -1,0 +1,167 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class VisualsTests
+{
+	static float SignedZ(Transform t, bool world = false)
+	{
+		float z = world ? t.eulerAngles.z : t.localEulerAngles.z;
+		return z > 180 ? z - 360 : z;
+	}
+
+	[Fact]
+	public void TheSteeringWheelTurnsTowardTheInputByAtMost003AFrame()
+	{
+		IRDSCarControllerAI car = Race.Solo();
+		Transform handle = car.GetComponent<IRDSCarVisuals>().handle.transform;
+		Input.SetKey(KeyCode.RightArrow, true);
+		Host.Step(2);
+		Assert.Equal(-0.03f * 90, SignedZ(handle, true), 2);
+		Host.Step(40);
+		Assert.Equal(-90, SignedZ(handle, true), 2);
+		car.GetCarInputs().isSteeringWheelDynamics = true;
+		Host.Step(5);
+		Assert.Equal(-car.GetIRDSWheels()[0].steeringAngle * 90, SignedZ(handle, true), 1);
+	}
+
+	[Fact]
+	public void BrakeLightsRampUpTo5WhileBrakingAndFadeOut()
+	{
+		IRDSCarControllerAI car = Race.Solo();
+		Transform lights = car.GetComponent<IRDSCarVisuals>().brakeLightsModel[0];
+		Material emissive = lights.renderer.materials[1];
+		LensFlare flare = lights.GetComponentsInChildren<LensFlare>()[0];
+		Host.Step(5);
+		Assert.False(flare.enabled);
+		Input.SetKey(KeyCode.DownArrow, true);
+		Host.Step(6);
+		Assert.Equal(1, emissive.GetFloat("_Intensity"), 3);
+		Assert.True(flare.enabled);
+		Host.Step(40);
+		Assert.Equal(5, emissive.GetFloat("_Intensity"));
+		Input.SetKey(KeyCode.DownArrow, false);
+		Host.Step(6);
+		Assert.Equal(4, emissive.GetFloat("_Intensity"), 3);
+		Host.Step(40);
+		Assert.Equal(0, emissive.GetFloat("_Intensity"));
+		Assert.False(flare.enabled);
+		Assert.Equal(0, lights.renderer.materials[0].GetFloat("_Intensity"));
+	}
+
+	[Fact]
+	public void WheelModelsDropSpinAndSteerWithTheirWheels()
+	{
+		IRDSCarControllerAI car = Race.Solo();
+		foreach (IRDSWheel w in car.GetIRDSWheels())
+		{
+			w.SetCamberAngle(-2);
+		}
+		Race.Hold(60, KeyCode.UpArrow);
+		Input.SetKey(KeyCode.UpArrow, true);
+		Input.SetKey(KeyCode.LeftArrow, true);
+		Host.Step(10);
+		foreach (IRDSWheel wheel in car.GetIRDSWheels())
+		{
+			Transform tyre = wheel.tireModel.transform;
+			Transform caliper = wheel.caliperModel.transform;
+			float steer = wheel.maxSteeringAngle * wheel.steeringAngle;
+			Vector3 drop = Vector3.up * ((wheel.wearFactor - 1) * wheel.suspensionTravel);
+			Assert.Equal(drop, tyre.localPosition);
+			Assert.Equal(drop, caliper.localPosition);
+			Assert.InRange(Quaternion.Angle(Quaternion.Euler(Mathf.Rad2Deg * wheel.wheelRotation, steer, 0), tyre.localRotation), 0, 0.5f);
+			Assert.InRange(Quaternion.Angle(Quaternion.Euler(0, steer, 0), caliper.localRotation), 0, 0.5f);
+			float camber = wheel.wheelPosition.EndsWith("L") ? wheel.camberAngle : -wheel.camberAngle;
+			Assert.Equal(camber, SignedZ(wheel.GetCamberTransform()), 2);
+		}
+		Assert.NotEqual(0, car.GetIRDSWheels()[0].steeringAngle);
+	}
+
+	[Fact]
+	public void SpinningWheelsLayLinkedSkidMarksWithSmokeAndAFinishedSlideBreaksTheStrip()
+	{
+		RaceScene scene = null;
+		IRDSCarControllerAI car = Race.Solo(s =>
+		{
+			scene = s;
+			s.carPrefab.GetComponent<IRDSCarControllInput>().tclEnable = false;
+		});
+		IRDSSkidmarks marks = scene.skidmarks;
+		Host.Step(50);
+		Race.Hold(40, KeyCode.UpArrow);
+		int firstSlide = marks.markIndex;
+		Assert.True(firstSlide > 10);
+		Assert.Equal(2, marks.skidmarks.Take(firstSlide).Count(m => m.lastIndex == -1));
+		Assert.All(marks.skidmarks.Take(firstSlide).Where(m => m.lastIndex != -1), m => Assert.True(m.lastIndex < firstSlide));
+		ParticleEmitter smoke = scene.skidmarks.transform.FindChild("Smoke").particleEmitter;
+		Assert.True(smoke.particleCount > firstSlide);
+		Race.Hold(200, KeyCode.DownArrow);
+		int stopped = marks.markIndex;
+		Race.Hold(40, KeyCode.UpArrow);
+		IRDSSkidmarks.MarkSection[] second = marks.skidmarks.Skip(stopped).Take(marks.markIndex - stopped).ToArray();
+		Assert.Equal(2, second.Count(m => m.lastIndex == -1));
+		Assert.All(second.Where(m => m.lastIndex != -1), m => Assert.True(m.lastIndex >= stopped));
+	}
+
+	[Theory]
+	[InlineData("Grass")]
+	[InlineData("Sand")]
+	public void OffTrackWheelsSoundAndThrowDustAtSpeed(string surface)
+	{
+		RaceScene scene = null;
+		IRDSCarControllerAI car = Race.Solo(s =>
+		{
+			scene = s;
+			PhysicMaterial ground = s.ground.GetComponent<BoxCollider>().material;
+			ground.name = surface;
+			ground.dynamicFriction = 0.9f;
+		});
+		IRDSCarControllInput input = car.GetCarInputs();
+		ParticleEmitter dust = scene.skidmarks.transform.FindChild(surface == "Grass" ? "Grass" : "Powder").particleEmitter;
+		Race.Hold(60, KeyCode.UpArrow);
+		Assert.Equal(surface == "Grass", input.grassSound);
+		Assert.Equal(surface == "Sand", input.gravelSound);
+		Assert.Equal(0, dust.particleCount);
+		Race.Hold(250, KeyCode.UpArrow);
+		Assert.True(car.GetComponent<Rigidbody>().velocity.magnitude > 10);
+		Assert.True(dust.particleCount > 0);
+		Assert.Equal(0, scene.skidmarks.markIndex);
+	}
+
+	[Theory]
+	[InlineData("lift", true)]
+	[InlineData("nitro", true)]
+	[InlineData("throttle", false)]
+	[InlineData("idle", false)]
+	public void BackfireFiresOnLiftOffAtHighRevsOrOnNitro(string driving, bool fires)
+	{
+		IRDSCarControllerAI car = Race.Solo(s => s.settings.activateNitro = driving == "nitro");
+		IRDSDrivetrain drivetrain = car.GetCarInputs().GetDrivetrain();
+		ParticleSystem flames = car.GetComponentsInChildren<ParticleSystem>().Single();
+		Light light = flames.GetComponentsInChildren<Light>().Single();
+		Assert.Equal("BackFireParticles(Clone)", flames.name);
+		Host.Step(60);
+		if (driving == "lift" || driving == "throttle")
+		{
+			Input.SetKey(KeyCode.UpArrow, true);
+			for (int frame = 0; frame < 400 && drivetrain.rpm < drivetrain.maxRPM / 1.15f; frame++)
+			{
+				Host.Step(1);
+			}
+			Assert.True(drivetrain.rpm > drivetrain.maxRPM / 1.2f);
+			Input.SetKey(KeyCode.UpArrow, driving == "throttle");
+		}
+		car.GetCarInputs().activateNitro = driving == "nitro";
+		bool flamed = false;
+		bool lit = false;
+		for (int frame = 0; frame < 3; frame++)
+		{
+			Host.Step(1);
+			flamed |= flames.enableEmission;
+			lit |= light.enabled;
+		}
+		Assert.Equal(fires, flamed);
+		Assert.Equal(fires, lit);
+		Assert.Equal(fires, car.GetComponent<IRDSSoundController>().backFireSound.playCount > 0);
+	}
+}
