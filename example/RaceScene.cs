@@ -15,6 +15,7 @@ public class RaceScene
 	public IRDSCarCamera carCamera;
 	public IRDSSkidmarks skidmarks;
 	public IRDSCarGUI carGUI;
+	public IRDSInitialCounter countdown;
 	public GameObject carPrefab;
 	public Shader paint = Shader.Find("Car/Paint");
 
@@ -61,6 +62,10 @@ public class RaceScene
 		}
 		scene.BuildSettings();
 		scene.BuildHUD();
+		scene.countdown = HudText("Countdown", 0).gameObject.AddComponent<IRDSInitialCounter>();
+		scene.countdown.fontSize = 120;
+		scene.countdown.fontColor = Color.yellow;
+		scene.countdown.activateGameObject = true;
 		GameObject backFire = new GameObject("BackFireParticles");
 		backFire.AddComponent<ParticleSystem>();
 		Host.RegisterResource("Efectos/BackFireParticles", backFire);
@@ -184,6 +189,7 @@ public class RaceScene
 			wheel.tireModel = Child(wheelObject, "Tyre" + positions[i], Vector3.zero);
 			wheel.caliperModel = Child(wheelObject, "Caliper" + positions[i], Vector3.zero);
 			input.iRDSWheels[i] = wheel;
+			wheelObject.AddComponent<IRDSWheelSize>();
 		}
 		drivetrain.SetDrivetrain(1);
 		IRDSCarDamage damage = car.AddComponent<IRDSCarDamage>();

@@ -26,6 +26,7 @@ namespace UnityEngine
 			Time.time = 0;
 			Time.timeScale = 1;
 			Time.deltaTime = Time.fixedDeltaTime;
+			Screen.SetResolution(1500, 1000, false);
 			Input.Reset();
 			GUI.Reset();
 			Gizmos.Reset();
