@@ -27,7 +27,6 @@ namespace UnityEngine
 		}
 
 		/// <summary>Half the size.</summary>
-		public Vector3 extents { get { return m_Extents; } }
 
 		public Vector3 min { get { return m_Center - m_Extents; } }
 

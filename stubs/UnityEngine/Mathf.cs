@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 		public const float Rad2Deg = 360f / (PI * 2f);
-		public const float Deg2Rad = PI * 2f / 360f;
 		public const float Infinity = float.PositiveInfinity;
 		public const float Epsilon = float.Epsilon;
 
@@ -58,12 +57,6 @@ namespace UnityEngine
 
 		/// <summary>Rounds half to even.</summary>
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
-
-		/// <summary>True when a and b differ by less than a small relative tolerance.</summary>
-		public static bool Approximately(float a, float b)
-		{
-			return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-		}
 
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
 		{

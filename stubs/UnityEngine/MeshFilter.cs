@@ -25,11 +25,6 @@ namespace UnityEngine
 				}
 				return sharedMesh;
 			}
-			set
-			{
-				sharedMesh = value;
-				ownCopy = true;
-			}
 		}
 	}
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		Material[] shared = new Material[0];
 		[NonSerialized] bool ownCopies;
 
@@ -29,11 +28,6 @@ namespace UnityEngine
 				Material[] own = materials;
 				return own.Length > 0 ? own[0] : null;
 			}
-			set
-			{
-				sharedMaterial = value;
-				ownCopies = true;
-			}
 		}
 
 		/// <summary>This renderer's own materials: on first use the shared ones are replaced by copies.</summary>
@@ -56,11 +50,6 @@ namespace UnityEngine
 					shared = copies;
 				}
 				return shared;
-			}
-			set
-			{
-				sharedMaterials = value;
-				ownCopies = true;
 			}
 		}
 

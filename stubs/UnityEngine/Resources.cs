@@ -15,12 +15,6 @@ namespace UnityEngine
 			return assets.TryGetValue(path, out asset) ? asset : null;
 		}
 
-		public static Object Load(string path, Type type)
-		{
-			Object asset = Load(path);
-			return asset != null && type.IsInstanceOfType(asset) ? asset : null;
-		}
-
 		/// <summary>Every asset of the type anywhere under the folder, in registration order;
 		/// the array is of the asked type, so that "as T[]" works.</summary>
 		public static Object[] LoadAll(string path, Type type)
