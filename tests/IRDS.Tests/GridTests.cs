@@ -144,7 +144,6 @@ public class GridTests
 	[Fact]
 	public void SeveralPlayersGetDistinctSlotsTheirNamesAndControls()
 	{
-		Random.seed = 7;
 		Race.Start(s =>
 		{
 			s.settings.otherPlayers = new[] { new IRDSOtherPlayers(), new IRDSOtherPlayers() };

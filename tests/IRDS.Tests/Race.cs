@@ -10,11 +10,13 @@ using Xunit;
 public static class Race
 {
 	/// <summary>
-	/// Builds the example scene (edit mode), lets the caller change it, then plays one frame.
+	/// Builds the example scene (edit mode), lets the caller change it, then plays one frame; the
+	/// engine's random numbers start from the same seed each time.
 	/// </summary>
 	public static RaceScene Start(System.Action<RaceScene> arrange = null)
 	{
 		RaceScene scene = RaceScene.Build();
+		Random.seed = 1;
 		if (arrange != null)
 		{
 			arrange(scene);
