@@ -100,10 +100,5 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			owner.SendMessage(methodName, value);
-		}
 	}
 }
