@@ -122,11 +122,6 @@ public class IRDSPlaceCars : MonoBehaviour {
                 maxCars = thisWPManager.waypoints.Count - pitNumber + 1;
             }
         }
-        //Limit max cars by grid positions on track
-        if (maxCars > gridPositions.Length - 1)
-        {
-            maxCars = gridPositions.Length - 1;
-        }
         //Limit Max cars by number of AI drivers on names txt
         if (maxCars > properDriverList.Count + 1 )
         {
@@ -148,6 +143,11 @@ public class IRDSPlaceCars : MonoBehaviour {
         if (currentLevelSettings.numberOfAiCars + 1 < maxCars)
         {
             maxCars = currentLevelSettings.numberOfAiCars + 1 + currentLevelSettings.otherPlayers.Length;
+        }
+        //Limit max cars by grid positions on track, last, so the limits above cannot raise maxCars past the slots
+        if (maxCars > gridPositions.Length - 1)
+        {
+            maxCars = gridPositions.Length - 1;
         }
         //Get Random positions for players
         List<int> placesOnGrid = new List<int>();
@@ -836,14 +836,13 @@ public class IRDSPlaceCars : MonoBehaviour {
         IRDSCarControllerAI[] cars = FindObjectsOfType(typeof(IRDSCarControllerAI)) as IRDSCarControllerAI[];
         IRDSWPManager thisPointManager = FindObjectOfType(typeof(IRDSWPManager)) as IRDSWPManager;
 
-        // Marks the first free slot as used; when every slot is taken, lastGridPosition keeps its
-        // current value.
+        // Finds the first free slot, marked as used only once the car is placed; when every slot is
+        // taken, lastGridPosition keeps its current value.
         for (int i = 0; i < usedGridPosition.Length; i++)
         {
             if (!usedGridPosition[i])
             {
                 lastGridPosition = i;
-                usedGridPosition[i] = true;
                 break;
             }
         }
@@ -873,6 +872,7 @@ public class IRDSPlaceCars : MonoBehaviour {
                     thiscamera.AddOpponent(newCarAI.GetComponent<IRDSCarControllInput>());
                 }
                 newCarAI.pitNumber = pitNumber;
+                usedGridPosition[lastGridPosition] = true;
                 newCarAI.myGridPosition = lastGridPosition;
                 lastGridPosition += 1;
                 pitNumber += 1;

@@ -142,10 +142,11 @@ public class GridTests
 	}
 
 	[Fact]
-	public void SeveralPlayersGetDistinctSlotsTheirNamesAndControls()
+	public void SeveralPlayersGetDistinctSlotsTheirNamesAndControlsWithinTheGridsSlots()
 	{
 		Race.Start(s =>
 		{
+			Object.Destroy(s.placeCars.FO.GetChild(5).gameObject);
 			s.settings.otherPlayers = new[] { new IRDSOtherPlayers(), new IRDSOtherPlayers() };
 			for (int i = 0; i < 2; i++)
 			{
@@ -160,6 +161,7 @@ public class GridTests
 		Assert.Equal(3, players.Select(c => c.myGridPosition).Distinct().Count());
 		Assert.Equal(new[] { KeyCode.UpArrow, KeyCode.Q, KeyCode.Q }, players.Select(c => c.GetComponent<IRDSPlayerControls>().throttleKey));
 		Assert.Equal(new Color(0, 0, 0, 1), Race.Paint(players[2]));
+		Assert.Equal(5, Race.Cars().Length);
 	}
 
 	[Fact]
@@ -186,15 +188,22 @@ public class GridTests
 	}
 
 	[Fact]
-	public void APrefabWithoutARaceEntryIsNotAdded()
+	public void APrefabWithoutARaceEntryIsNotAddedAndLeavesTheFreeSlots()
 	{
 		RaceScene scene = Race.Start();
-		Assert.True(scene.placeCars.RemoveCar(ByGrid().First(c => c != Race.Player())));
+		IRDSCarControllerAI[] cars = ByGrid();
+		Assert.True(scene.placeCars.RemoveCar(cars[0]));
+		Assert.True(scene.placeCars.RemoveCar(cars[3]));
 		GameObject crate = new GameObject("Crate");
 		Host.RegisterResource("Props/Crate", crate);
 		Assert.Null(scene.placeCars.AddNewAICar(crate, Color.yellow, "Zed"));
-		Assert.Equal(3, Race.Cars().Length);
+		Assert.Equal(2, Race.Cars().Length);
 		Assert.DoesNotContain(Object.FindObjectsOfType(typeof(Transform)), t => t.name == "Crate(Clone)");
+		IRDSCarControllerAI first = scene.placeCars.AddNewAICar(scene.carPrefab, Color.yellow, "Zed");
+		IRDSCarControllerAI second = scene.placeCars.AddNewAICar(scene.carPrefab, Color.yellow, "Yan");
+		Assert.Equal(new[] { 0, 3 }, new[] { first.myGridPosition, second.myGridPosition });
+		Assert.True(scene.placeCars.RemoveCar(second));
+		Assert.True(scene.placeCars.RemoveCar(first));
 	}
 
 	[Fact]
