@@ -752,6 +752,16 @@ public class IRDSDrivetrain : MonoBehaviour
 				break;
 			}
 		}
+		// Wheels the new layout drops keep none of the drive values FixedUpdate last wrote into them.
+		foreach(IRDSWheel wheel in carController.iRDSWheels)
+		{
+			if(System.Array.IndexOf(driveWheels, wheel) < 0)
+			{
+				wheel.engineFrictionTorque = 0;
+				wheel.RRC = 0;
+				wheel.totalTorque = 0;
+			}
+		}
 
 		return drivetrain;
 	}

@@ -86,6 +86,7 @@ public class IRDSPlayerControls : MonoBehaviour
 		carInputs.setThrottleInput(throttle);
 		carInputs.setBrakeInput(brake);
 		carInputs.setHandBrakeInput(handbrake);
-		carInputs.setClutchInput(clutch);
+		// The clutch control is a pedal that disengages while pressed; the drivetrain reads 1 as engaged.
+		carInputs.setClutchInput(1 - clutch);
 	}
 }

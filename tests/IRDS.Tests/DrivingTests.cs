@@ -119,23 +119,27 @@ public class DrivingTests
 		Assert.Equal(0, drivetrain.gearWanted);
 	}
 
-	[Fact]
-	public void WithoutTheAutomaticClutchAShiftNeedsTheClutchUnder03()
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void WithoutTheAutomaticClutchTheCarDrivesAndAShiftNeedsTheClutchPressed(bool digital)
 	{
 		IRDSCarControllerAI car = Race.Solo(s =>
 		{
+			s.settings.controlDigital = digital;
 			s.settings.automaticGearShifting = false;
 			s.settings.automaticClutch = false;
 		});
 		IRDSDrivetrain drivetrain = Drivetrain(car);
+		Input.SetAxis("Vertical1", 1);
+		Race.Hold(150, KeyCode.UpArrow);
+		Assert.True(car.GetCarInputs().GetCarSpeed() > 5);
+		Race.Hold(3, KeyCode.A);
+		Assert.Equal(2, drivetrain.gearWanted);
+		Input.SetAxis("Clutch", 1);
 		Input.SetKey(KeyCode.S, true);
 		Host.Step(2);
-		Assert.Equal(1, drivetrain.clutchInput);
-		car.GetCarInputs().shiftUp();
-		Assert.Equal(2, drivetrain.gearWanted);
-		Input.SetKey(KeyCode.S, false);
-		Host.Step(2);
-		car.GetCarInputs().shiftUp();
+		Race.Hold(3, KeyCode.A);
 		Assert.Equal(3, drivetrain.gearWanted);
 	}
 
@@ -276,6 +280,23 @@ public class DrivingTests
 		Assert.Equal("RWD", drivetrain.GetDrivetrain());
 		drivetrain.driveWheels = new IRDSWheel[0];
 		Assert.Equal("Not Asigned!", drivetrain.GetDrivetrain());
+	}
+
+	[Fact]
+	public void WheelsALayoutDropsWhilePlayingLoseTheirDrive()
+	{
+		IRDSCarControllerAI car = Race.Solo();
+		IRDSDrivetrain drivetrain = Drivetrain(car);
+		drivetrain.SetDrivetrain(2);
+		Input.SetKey(KeyCode.UpArrow, true);
+		Host.Step(100);
+		IRDSWheel[] front = car.GetIRDSWheels().Where(w => w.wheelPosition[0] == 'F').ToArray();
+		Assert.All(front, w => Assert.NotEqual(0, w.totalTorque));
+		drivetrain.SetDrivetrain(1);
+		Host.Step(5);
+		Assert.All(front, w => Assert.Equal(0, w.totalTorque + w.engineFrictionTorque + w.RRC));
+		Assert.All(drivetrain.driveWheels, w => Assert.NotEqual(0, w.totalTorque));
+		Assert.All(drivetrain.driveWheels, w => Assert.NotEqual(0, w.engineFrictionTorque));
 	}
 
 	[Theory]
