@@ -11,6 +11,16 @@ public class IRDSSoundController : MonoBehaviour
 	public AudioSource backFireSound;
 	public AudioSource scratchSound;
 
+	/// <summary>
+	/// The scratch sound loops silently from the start; Update sets its volume.
+	/// </summary>
+	void Start()
+	{
+		scratchSound.loop = true;
+		scratchSound.volume = 0;
+		scratchSound.Play();
+	}
+
 	void Update()
 	{
 		scratchVolume = Mathf.Clamp01(scratchVolume);

@@ -542,6 +542,14 @@ public class IRDSCarDamage : MonoBehaviour
                         }
 
                         transformAngle = thisTransform.localEulerAngles;
+                        // Angles over 180 count as negative, as onTransformRepair reads them, so a
+                        // part already turned the negative way is not sent to the positive limit.
+                        if (transformAngle.x > 180)
+                            transformAngle.x += -360;
+                        if (transformAngle.y > 180)
+                            transformAngle.y += -360;
+                        if (transformAngle.z > 180)
+                            transformAngle.z += -360;
                         // The local-space force vector is also added as degrees of rotation.
                         transformAngle += (localForce) * (demolutionRange - localOriginPos.magnitude) / demolutionRange;
                         thisTransform.localEulerAngles = transformAngle;

@@ -6,6 +6,7 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public float volume = 1f;
+		public bool loop;
 		[NonSerialized] public bool isPlaying;
 		/// <summary>How many times Play was called.</summary>
 		[NonSerialized] public int playCount;

@@ -86,11 +86,17 @@ public class DamageTests
 		Vector3[] body = BodyVertices(car);
 		Hit(car, "OnCollisionEnter", new Vector3(0, 0, -100), Vector3.back, car.GetComponent<BoxCollider>(), corner);
 		Assert.InRange((BodyVertices(car)[7] - body[7]).magnitude, 0.9f, damage.maxMoveDelta + 2 * damage.maxNoiseDeform);
-		Hit(car, "OnCollisionEnter", new Vector3(0, 0, -100), Vector3.back, car.GetComponent<BoxCollider>(), new Vector3(0, 0, 2.1f));
+		System.Func<Vector3> turn = () =>
+		{
+			Hit(car, "OnCollisionEnter", new Vector3(0, 0, -100), Vector3.back, car.GetComponent<BoxCollider>(), car.transform.InverseTransformPoint(bumper.position));
+			Vector3 angles = bumper.localEulerAngles;
+			return new Vector3(angles.x > 180 ? angles.x - 360 : angles.x, angles.y > 180 ? angles.y - 360 : angles.y, angles.z > 180 ? angles.z - 360 : angles.z);
+		};
+		Vector3 first = turn();
 		Assert.Equal(damage.maxMoveDelta, (bumper.localPosition - bumperPosition).magnitude, 3);
-		Vector3 turn = bumper.localEulerAngles;
-		turn = new Vector3(turn.x > 180 ? turn.x - 360 : turn.x, turn.y > 180 ? turn.y - 360 : turn.y, turn.z > 180 ? turn.z - 360 : turn.z);
-		Assert.Equal(damage.maxRotationDelta, turn.magnitude, 3);
+		Assert.Equal(damage.maxRotationDelta, first.magnitude, 3);
+		Assert.True(first.z < 0);
+		Assert.InRange((turn() - first).magnitude, 0, 0.001f);
 	}
 
 	[Fact]
@@ -129,6 +135,8 @@ public class DamageTests
 	{
 		IRDSCarControllerAI car = Parked();
 		IRDSSoundController sound = car.GetComponent<IRDSSoundController>();
+		Assert.True(sound.scratchSound.isPlaying && sound.scratchSound.loop);
+		Assert.Equal(0, sound.scratchSound.volume);
 		car.GetComponent<Rigidbody>().velocity = car.transform.forward * 10;
 		Hit(car, "OnCollisionStay", Vector3.zero, -car.transform.right, car.GetComponent<BoxCollider>(), new Vector3(0.9f, 0, 0));
 		Hit(car, "OnCollisionStay", Vector3.zero, -car.transform.right, car.GetComponent<BoxCollider>(), new Vector3(0.9f, 0, 0));
