@@ -53,7 +53,10 @@ public class RaceScene
 		GameObject cameraObject = new GameObject("Main Camera");
 		cameraObject.AddComponent<Camera>();
 		scene.carCamera = cameraObject.AddComponent<IRDSCarCamera>();
-		scene.skidmarks = new GameObject("Skidmarks").AddComponent<IRDSSkidmarks>();
+		GameObject marks = new GameObject("Skidmarks");
+		marks.AddComponent<MeshFilter>();
+		marks.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Skidmarks"));
+		scene.skidmarks = marks.AddComponent<IRDSSkidmarks>();
 		foreach (string effect in new string[] { "Smoke", "Grass", "Powder", "Sparks" })
 		{
 			GameObject emitter = new GameObject(effect);

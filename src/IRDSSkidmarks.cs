@@ -1,9 +1,10 @@
 using UnityEngine;
+using System.Collections.Generic;
 using System.Linq;
 
 /// <summary>
-/// The scene's skid marks and tyre particles. Its children hold the ParticleEmitters named
-/// "Smoke", "Grass", "Powder" and "Sparks".
+/// The scene's skid marks and tyre particles. The marks are drawn by the object's MeshFilter;
+/// its children hold the ParticleEmitters named "Smoke", "Grass", "Powder" and "Sparks".
 /// </summary>
 public class IRDSSkidmarks : MonoBehaviour
 {
@@ -20,6 +21,8 @@ public class IRDSSkidmarks : MonoBehaviour
 	private ParticleEmitter smokeEmitter;
 	private ParticleEmitter grassEmitter;
 	private ParticleEmitter powderEmitter;
+	private Mesh marksMesh;
+	private bool marksAdded;
 
 	/// <summary>
 	/// One mark; lastIndex is the mark it continues, -1 when it starts a new strip.
@@ -30,7 +33,7 @@ public class IRDSSkidmarks : MonoBehaviour
 		public Vector3 normal;
 		public float intensity;
 		public float width;
-		public int lastIndex;
+		public int lastIndex = -1;
 	}
 
 	void Awake()
@@ -50,6 +53,42 @@ public class IRDSSkidmarks : MonoBehaviour
 				powderEmitter = emitter;
 			}
 		}
+		marksMesh = new Mesh();
+		GetComponent<MeshFilter>().sharedMesh = marksMesh;
+	}
+
+	/// <summary>
+	/// Rebuilds the marks' mesh when marks were added this frame: two triangles from each mark's
+	/// earlier mark to it, as wide as each mark, with its intensity as the vertices' alpha.
+	/// </summary>
+	void LateUpdate()
+	{
+		if (!marksAdded)
+		{
+			return;
+		}
+		marksAdded = false;
+		List<Vector3> vertices = new List<Vector3>();
+		List<Color> colors = new List<Color>();
+		List<int> triangles = new List<int>();
+		foreach (MarkSection mark in skidmarks)
+		{
+			if (mark.lastIndex < 0)
+			{
+				continue;
+			}
+			MarkSection last = skidmarks[mark.lastIndex];
+			Vector3 across = Vector3.Cross(mark.pos - last.pos, mark.normal).normalized;
+			int first = vertices.Count;
+			vertices.AddRange(new[] { last.pos - across * last.width / 2, last.pos + across * last.width / 2, mark.pos - across * mark.width / 2, mark.pos + across * mark.width / 2 });
+			colors.AddRange(new[] { new Color(1, 1, 1, last.intensity), new Color(1, 1, 1, last.intensity), new Color(1, 1, 1, mark.intensity), new Color(1, 1, 1, mark.intensity) });
+			triangles.AddRange(new[] { first, first + 1, first + 2, first + 1, first + 3, first + 2 });
+		}
+		marksMesh.Clear();
+		marksMesh.vertices = vertices.ToArray();
+		marksMesh.colors = colors.ToArray();
+		marksMesh.triangles = triangles.ToArray();
+		marksMesh.RecalculateBounds();
 	}
 
 	/// <summary>
@@ -70,6 +109,7 @@ public class IRDSSkidmarks : MonoBehaviour
 		mark.width = width;
 		mark.lastIndex = lastIndex;
 		markIndex = (markIndex + 1) % maxMarks;
+		marksAdded = true;
 		return index;
 	}
 

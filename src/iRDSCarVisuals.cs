@@ -288,8 +288,9 @@ public class IRDSCarVisuals : MonoBehaviour {
             {
                 float SkidTime = Time.time - lastSkidTime[cont];
                 // Offsets the mark forward by the wheel's motion times the time since its last
-                // mark, so the mark lands where the wheel is now.
-                Vector3 posGhost = iRDSWheels.wheelVelo * SkidTime;
+                // mark, so the mark lands where the wheel is now; a strip's first mark takes one
+                // step, as the time since the last slide would put it far ahead of the tyre.
+                Vector3 posGhost = iRDSWheels.wheelVelo * (ChangeWheelEmission[cont] < 0 ? Time.fixedDeltaTime : SkidTime);
                 WheelHit wheelHit = iRDSWheels.GetHit();
                 Collider coll = wheelHit.collider;
                 if (coll && coll.material)

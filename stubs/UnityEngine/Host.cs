@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: plays the editor's and player's part. It keeps the scene, plays
-// it frame by frame (Start, FixedUpdate, physics, Update, OnGUI) and registers prefab assets.
+// it frame by frame (Start, FixedUpdate, physics, Update, LateUpdate, OnGUI) and registers prefab
+// assets.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -61,7 +62,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Plays frames: Start where due, FixedUpdate and the physics step, Update, OnGUI.
+		/// Plays frames: Start where due, FixedUpdate and the physics step, Update, LateUpdate, OnGUI.
 		/// </summary>
 		public static void Step(int frames)
 		{
@@ -83,6 +84,7 @@ namespace UnityEngine
 					Physics.Simulate(Time.deltaTime);
 				}
 				Broadcast("Update");
+				Broadcast("LateUpdate");
 				Broadcast("OnGUI");
 				Input.EndFrame();
 			}

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: a triangle mesh (vertices, triangles, bounds).
+// Stand-in for the Unity engine: a triangle mesh (vertices, triangles, colours, bounds).
 namespace UnityEngine
 {
 	public class Mesh : Object
@@ -7,6 +7,7 @@ namespace UnityEngine
 		int[] meshTriangles = new int[0];
 
 		public Bounds bounds;
+		public Color[] colors = new Color[0];
 
 		public Mesh()
 		{
@@ -24,6 +25,14 @@ namespace UnityEngine
 		{
 			get { return (int[])meshTriangles.Clone(); }
 			set { meshTriangles = value == null ? new int[0] : (int[])value.Clone(); }
+		}
+
+		/// <summary>Empties the mesh.</summary>
+		public void Clear()
+		{
+			meshVertices = new Vector3[0];
+			meshTriangles = new int[0];
+			colors = new Color[0];
 		}
 
 		/// <summary>Sets bounds to the box around the vertices (a zero box when there are none).</summary>

@@ -78,7 +78,7 @@ public class VisualsTests
 	}
 
 	[Fact]
-	public void SpinningWheelsLayLinkedSkidMarksWithSmokeAndAFinishedSlideBreaksTheStrip()
+	public void SpinningWheelsLayLinkedSkidMarksDrawnOnAMeshWithSmokeAndAFinishedSlideBreaksTheStrip()
 	{
 		RaceScene scene = null;
 		IRDSCarControllerAI car = Race.Solo(s =>
@@ -101,6 +101,36 @@ public class VisualsTests
 		IRDSSkidmarks.MarkSection[] second = marks.skidmarks.Skip(stopped).Take(marks.markIndex - stopped).ToArray();
 		Assert.Equal(2, second.Count(m => m.lastIndex == -1));
 		Assert.All(second.Where(m => m.lastIndex != -1), m => Assert.True(m.lastIndex >= stopped));
+		Mesh mesh = scene.skidmarks.GetComponent<MeshFilter>().sharedMesh;
+		IRDSSkidmarks.MarkSection[] linked = marks.skidmarks.Where(m => m.lastIndex >= 0).ToArray();
+		Assert.Equal(6 * linked.Length, mesh.triangles.Length);
+		for (int i = 0; i < linked.Length; i++)
+		{
+			IRDSSkidmarks.MarkSection last = marks.skidmarks[linked[i].lastIndex];
+			Vector3[] corners = mesh.vertices.Skip(4 * i).Take(4).ToArray();
+			Assert.InRange(((corners[0] + corners[1]) / 2 - last.pos).magnitude, 0, 0.001f);
+			Assert.InRange(((corners[2] + corners[3]) / 2 - linked[i].pos).magnitude, 0, 0.001f);
+			Assert.Equal(last.width, (corners[1] - corners[0]).magnitude, 3);
+			Assert.Equal(linked[i].width, (corners[3] - corners[2]).magnitude, 3);
+			Assert.Equal(0, Vector3.Dot(corners[3] - corners[2], linked[i].normal), 3);
+			Assert.Equal(new[] { last.intensity, last.intensity, linked[i].intensity, linked[i].intensity }, mesh.colors.Skip(4 * i).Take(4).Select(c => c.a));
+		}
+	}
+
+	[Fact]
+	public void AStripsFirstMarkLandsNoFartherFromTheNextThanLinkedMarks()
+	{
+		RaceScene scene = null;
+		Race.Solo(s =>
+		{
+			scene = s;
+			s.carPrefab.GetComponent<IRDSCarControllInput>().tclEnable = false;
+		});
+		Host.Step(50);
+		Race.Hold(600, KeyCode.UpArrow);
+		IRDSSkidmarks.MarkSection[] laid = scene.skidmarks.skidmarks.Take(scene.skidmarks.markIndex).ToArray();
+		Assert.True(laid.Count(m => m.lastIndex == -1) > 4);
+		Assert.All(laid.Where(m => m.lastIndex >= 0), m => Assert.InRange((m.pos - laid[m.lastIndex].pos).magnitude, 0, 0.3f));
 	}
 
 	[Theory]
