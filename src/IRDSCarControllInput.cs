@@ -349,17 +349,19 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 		{
 			float distFront = 0;
 			float distRear = 0;
+			// Without a COM transform the distances are measured from the car's own origin.
+			Transform com = COM ? COM : transform;
 			
 			foreach(IRDSWheel wheel in iRDSWheels)
 			{
 				if(wheel.wheelPosition == "FR" || wheel.wheelPosition == "FL")
 				{
-					distFront = Mathf.Abs(COM.InverseTransformPoint(wheel.transform.position).z);
+					distFront = Mathf.Abs(com.InverseTransformPoint(wheel.transform.position).z);
 				}
 				
 				if(wheel.wheelPosition == "RR" || wheel.wheelPosition == "RL")
 				{
-					distRear = Mathf.Abs(COM.InverseTransformPoint(wheel.transform.position).z);
+					distRear = Mathf.Abs(com.InverseTransformPoint(wheel.transform.position).z);
 				}
 			}
 			
@@ -607,9 +609,9 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 
 		if(escFactor == 0 || !escEnable) return;
 
-		// Above speed 8 with more than 3 degrees of drift, one rear wheel brakes at escFactor,
-		// capped at 2000 divided by the rim width in mm.
-		if(carSpeed > 8)
+		// Driving forward above speed 8 with more than 3 degrees of drift, one rear wheel brakes at
+		// escFactor, capped at 2000 divided by the rim width in mm.
+		if(carSpeed > 8 && localVelocity.z > 0)
 		{
 			if(currentCarAngle > 3)
 			{

@@ -36,11 +36,6 @@ public class IRDSStatistics : MonoBehaviour
 		}
 	}
 
-	public static IRDSCarControllerAI GetCurrentCar()
-	{
-		return GN;
-	}
-
 	public void AddOpponent(IRDSCarControllerAI car)
 	{
 		cars.Add(car);

@@ -253,15 +253,15 @@ public class IRDSWheel : MonoBehaviour {
 			System.Array.Resize( ref fCoefficients, 13);
 		}
 		
+		if(coef.Length >= 13){
+			System.Array.Copy(coef, fCoefficients, coef.Length );
+		}
+		
 		// While playing, coef[2] becomes the unworn reference for wear and Start re-derives the
-		// cold-tyre offsets. This runs before the copy below.
+		// cold-tyre offsets from the values just copied.
 		if(Application.isPlaying && coef.Length >= 13){
 			originalB2 = coef[2];
 			Start();	
-		}
-		
-		if(coef.Length >= 13){
-			System.Array.Copy(coef, fCoefficients, coef.Length );
 		}
 	}
 	
@@ -274,13 +274,13 @@ public class IRDSWheel : MonoBehaviour {
 			System.Array.Resize( ref dCoefficients, 15);
 		}
 		
+		if(coef.Length >= 15){
+			System.Array.Copy(coef, dCoefficients, coef.Length );
+		}
+		
 		if(Application.isPlaying && coef.Length >= 15){
 			originala2 = coef[2];
 			Start();	
-		}
-		
-		if(coef.Length >= 15){
-			System.Array.Copy(coef, dCoefficients, coef.Length );
 		}
 	}
 	
@@ -784,7 +784,9 @@ public class IRDSWheel : MonoBehaviour {
 
 		Input = parent.GetComponent<IRDSCarControllInput>();
 		
-		torqueDist = Mathf.Clamp( transform.InverseTransformPoint(transform.parent.GetComponent<IRDSCarControllInput>().COM.transform.position).y, 0.05f, 1 );
+		// Without a COM transform the height is taken from the car's own origin.
+		IRDSCarControllInput carInput = transform.parent.GetComponent<IRDSCarControllInput>();
+		torqueDist = Mathf.Clamp( transform.InverseTransformPoint((carInput.COM ? carInput.COM : carInput.transform).position).y, 0.05f, 1 );
 			
 		// The collider must exist before SetSuspension, which also needs parentRigidBody.
 		wheelCol = gameObject.AddComponent<WheelCollider>();

@@ -208,6 +208,7 @@ public class IRDSCarDamage : MonoBehaviour
         {
             originalColliderMeshes[i] = new MeshVertices();
             originalColliderMeshes[i].vertices = colliders[i].sharedMesh.vertices;
+            originalColliderMeshes[i].mesh = colliders[i].sharedMesh;
         }
 
         if (optionalTransformList.Length > 0)
@@ -216,9 +217,9 @@ public class IRDSCarDamage : MonoBehaviour
         }
         else
         {
-            // With no list given this includes the car's own transform, so denting and repair also
-            // move the root by local position.
-            transforms = GetComponentsInChildren<Transform>();
+            // With no list given every child part is taken, but not the car's own transform, which
+            // the physics moves.
+            transforms = System.Array.FindAll(GetComponentsInChildren<Transform>(), t => t != myTransform);
         }
         originalPositions = new Vector3[transforms.Length];
         originalAngles = new Vector3[transforms.Length];
@@ -229,6 +230,14 @@ public class IRDSCarDamage : MonoBehaviour
             {
                 originalPositions[i] = transforms[i].localPosition;
                 originalAngles[i] = transforms[i].localEulerAngles;
+                // Angles over 180 are kept negative, as OnTransformForce and onTransformRepair
+                // read the part's current angles.
+                if (originalAngles[i].x > 180)
+                    originalAngles[i].x += -360;
+                if (originalAngles[i].y > 180)
+                    originalAngles[i].y += -360;
+                if (originalAngles[i].z > 180)
+                    originalAngles[i].z += -360;
             }
         }
     }
@@ -271,6 +280,9 @@ public class IRDSCarDamage : MonoBehaviour
                     {
                         collider = true;
                     }
+                    // Each replaced mesh was built here and is destroyed; the original asset stays.
+                    if (colliders[i].sharedMesh != originalColliderMeshes[i].mesh)
+                        Destroy(colliders[i].sharedMesh);
                     colliders[i].sharedMesh = boxMesh;
                 }
 
@@ -413,6 +425,8 @@ public class IRDSCarDamage : MonoBehaviour
 
                         OnMeshForce(boxMesh, colliders[i].transform, massCenter, collisionForce, originalColliderMeshes[i].vertices);
 
+                        if (colliders[i].sharedMesh != originalColliderMeshes[i].mesh)
+                            Destroy(colliders[i].sharedMesh);
                         colliders[i].sharedMesh = boxMesh;
                     }
 
@@ -610,11 +624,13 @@ public class IRDSCarDamage : MonoBehaviour
             transformAngle.z += -360;
         }
         thisTransform.localPosition = Vector3.Slerp(thisTransform.localPosition, orgTransformPosition, repairDelta);
-        thisTransform.localEulerAngles = Vector3.Slerp(transformAngle, orgTransformAngle, repairDelta);
+        transformAngle = Vector3.Slerp(transformAngle, orgTransformAngle, repairDelta);
+        thisTransform.localEulerAngles = transformAngle;
         Vector3 displacePos;
         Vector3 displaceAngle;
         displacePos = thisTransform.localPosition - orgTransformPosition;
-        displaceAngle = thisTransform.localEulerAngles - orgTransformAngle;
+        // The angle is compared as set, since reading it back gives 0–360 again.
+        displaceAngle = transformAngle - orgTransformAngle;
         // repairDelta is both the interpolation fraction and the snap distance, in metres for
         // position and degrees for angles.
         if (displacePos.magnitude > repairDelta || displaceAngle.magnitude > repairDelta)
@@ -663,5 +679,7 @@ public class IRDSCarDamage : MonoBehaviour
     private class MeshVertices
     {
         public Vector3[] vertices;
+        /// <summary>The collider's mesh at Awake, kept when a dented copy replaces it.</summary>
+        public Mesh mesh;
     }
 }

@@ -414,9 +414,9 @@ public class IRDSCarVisuals : MonoBehaviour {
         else
         {
             LensFlare[] brakeLightsLensFlarement;
-            // The second dimension comes from the first light's flare count, so every brake light
-            // is expected to hold the same number of LensFlares.
-            LensFlare[,] lensFlareMirrors = new LensFlare[brakeLightsModel.Length, brakeLightsModel[0].GetComponentsInChildren<LensFlare>().Length];
+            // The second dimension is the largest flare count of any light; a light with fewer
+            // leaves its last entries empty.
+            LensFlare[,] lensFlareMirrors = new LensFlare[brakeLightsModel.Length, System.Linq.Enumerable.Max(brakeLightsModel, b => b.GetComponentsInChildren<LensFlare>().Length)];
             foreach (Transform brakeLight in brakeLightsModel)
             {
                 brakeLightsLensFlarement = brakeLight.GetComponentsInChildren<LensFlare>();
@@ -434,15 +434,16 @@ public class IRDSCarVisuals : MonoBehaviour {
             int index4 = 0;
             for (int i = 0; i < brakeLightsModel.Length; i++)
             {
-                // index3 is the flare count of the last light processed, so this copy assumes
-                // every light has the same count.
-                for (int j = 0; j < index3; j++)
+                // Each light's flares fill its row from the start, so the copy ends at its first
+                // empty entry.
+                for (int j = 0; j < lensFlareMirrors.GetLength(1) && lensFlareMirrors[i, j]; j++)
                 {
                     lensflareBSBrakeLights[index4] = lensFlareMirrors[i, j];
 
                     index4++;
                 }
             }
+            System.Array.Resize(ref lensflareBSBrakeLights, index4);
 
             index = 0;
             index2 = 0;

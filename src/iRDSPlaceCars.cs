@@ -483,7 +483,7 @@ public class IRDSPlaceCars : MonoBehaviour {
                                             mymaterial.SetColor(property, currentLevelSettings.carsDrivers[driverCounter].carColor);
                                            
                                         }
-                                        else
+                                        else if (currentLevelSettings.carAiColors.Length != 0)
                                         {
                                             mymaterial.SetColor(property, (Color)currentLevelSettings.carAiColors[driverCounter]);
                                         }
@@ -611,9 +611,9 @@ public class IRDSPlaceCars : MonoBehaviour {
         {
             currentLevelSettings.levelOfAICarsMax = currentLevelSettings.driverSettings.Length - 1;
         }
-        // Int overload: the upper bound is excluded, so with min 0 and max 3 the level is 0, 1 or
-        // 2; when min equals max the result is min.
-        int randomLevel = UnityEngine.Random.Range(currentLevelSettings.levelOfAICarsMin, currentLevelSettings.levelOfAICarsMax);
+        // Int overload: the upper bound is excluded, so max + 1 makes max a level that can be
+        // drawn; with min 0 and max 3 the level is 0, 1, 2 or 3.
+        int randomLevel = UnityEngine.Random.Range(currentLevelSettings.levelOfAICarsMin, currentLevelSettings.levelOfAICarsMax + 1);
 
 		// The float overloads below include both bounds, so each tuning value lands anywhere
 		// inside the chosen level's min..max band.
@@ -725,6 +725,7 @@ public class IRDSPlaceCars : MonoBehaviour {
             playerControl.startEngineKey = controls.controlAsigments.startEngineKey;
         }
         loadAI(ref conAI, driverName);
+        createDepthPointForCamera(newPlayer.transform);
         MeshRenderer[] mesh = newPlayer.GetComponentsInChildren<MeshRenderer>();
         foreach (MeshRenderer renderer in mesh)
         {
@@ -916,12 +917,7 @@ public class IRDSPlaceCars : MonoBehaviour {
         IRDSCarCamera thiscamera = FindObjectOfType(typeof(IRDSCarCamera)) as IRDSCarCamera;
         if (thiscamera)
         {
-            // The camera drops the car only when it is the car currently followed by the
-            // statistics.
-            if (thiscamera && IRDSStatistics.GetCurrentCar().GetInstanceID() == car.GetInstanceID())
-            {
-                thiscamera.RemoveOpponent(car.GetComponent<IRDSCarControllInput>());
-            }
+            thiscamera.RemoveOpponent(car.GetComponent<IRDSCarControllInput>());
         }
         IRDSStatistics thisStatics = FindObjectOfType(typeof(IRDSStatistics)) as IRDSStatistics;
         if (thisStatics)

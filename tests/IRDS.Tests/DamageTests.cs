@@ -163,25 +163,44 @@ public class DamageTests
 		Assert.Equal(0, car.GetComponent<IRDSSoundController>().scratchVolume);
 	}
 
-	[Fact]
-	public void RepairEasesEverythingHomeThenSwitchesItselfOff()
+	[Theory]
+	[InlineData(true, 0)]
+	[InlineData(false, 0)]
+	[InlineData(true, 270)]
+	public void RepairEasesEverythingHomeThenSwitchesItselfOff(bool partsList, float bumperTurn)
 	{
-		IRDSCarControllerAI car = Parked();
+		IRDSCarControllerAI car = Parked(s =>
+		{
+			s.carPrefab.transform.FindChild("Bumper").localEulerAngles = new Vector3(0, bumperTurn, 0);
+			if (!partsList)
+			{
+				s.carPrefab.GetComponent<IRDSCarDamage>().optionalTransformList = new Transform[0];
+			}
+		});
 		IRDSCarDamage damage = car.GetComponent<IRDSCarDamage>();
+		car.transform.position += car.transform.forward * 5;
+		Vector3 carPosition = car.transform.position;
 		Vector3[] body = BodyVertices(car);
 		Vector3[] bumperMesh = BumperColliderVertices(car);
 		Transform bumper = car.transform.FindChild("Bumper");
+		MeshCollider bumperCollider = bumper.GetComponent<MeshCollider>();
+		Mesh asset = bumperCollider.sharedMesh;
 		Vector3 bumperPosition = bumper.localPosition;
 		Hit(car, "OnCollisionEnter", new Vector3(0, 0, -10), Vector3.back, car.GetComponent<BoxCollider>(), corner);
+		Mesh firstDent = bumperCollider.sharedMesh;
 		Hit(car, "OnCollisionEnter", new Vector3(0, 0, -10), Vector3.back, car.GetComponent<BoxCollider>(), new Vector3(0, 0, 2.1f));
+		Mesh secondDent = bumperCollider.sharedMesh;
 		Assert.NotEqual(bumperPosition, bumper.localPosition);
 		damage.repair = true;
 		Host.Step(1);
 		Assert.True(damage.repair);
+		Assert.True(asset && !firstDent && !secondDent);
 		Host.Step(300);
 		Assert.False(damage.repair);
 		Assert.Equal(body, BodyVertices(car));
 		Assert.Equal(bumperMesh, BumperColliderVertices(car));
 		Assert.Equal(bumperPosition, bumper.localPosition);
+		Assert.Equal(bumperTurn, bumper.localEulerAngles.y, 3);
+		Assert.InRange((car.transform.position - carPosition).magnitude, 0, 0.05f);
 	}
 }

@@ -335,10 +335,19 @@ public class DrivingTests
 		}
 	}
 
-	[Fact]
-	public void TheSuspensionFollowsTheMassFractionAndIsRedoneWhilePlaying()
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void TheSuspensionFollowsTheMassFractionAndIsRedoneWhilePlaying(bool centreOfMass)
 	{
-		IRDSCarControllerAI car = Race.Solo();
+		IRDSCarControllerAI car = Race.Solo(s =>
+		{
+			if (!centreOfMass)
+			{
+				s.carPrefab.GetComponent<IRDSCarControllInput>().COM = null;
+			}
+		});
+		Assert.All(car.GetIRDSWheels(), w => Assert.Equal(0.25f, w.massInWheelFraction, 3));
 		IRDSWheel wheel = car.GetIRDSWheels()[0];
 		WheelCollider collider = wheel.GetComponent<WheelCollider>();
 		float spring = car.GetComponent<Rigidbody>().mass * wheel.massInWheelFraction * 9.81f * wheel.springForceRatio;
@@ -367,11 +376,13 @@ public class DrivingTests
 		longitudinal[2] = 2000;
 		wheel.SetBCoefficients(longitudinal);
 		Assert.Equal(2000, wheel.originalB2);
-		Assert.Equal(2000, wheel.fCoefficients[2]);
+		Assert.Equal(1800, wheel.fCoefficients[2], 2);
 		float[] lateral = (float[])wheel.dCoefficients.Clone();
 		lateral[2] = 1500;
 		wheel.SetACoefficients(lateral);
 		Assert.Equal(1500, wheel.originala2);
+		Assert.Equal(1350, wheel.dCoefficients[2], 2);
+		Assert.Equal(150, wheel.tyreWarma2, 2);
 		float[] aligning = (float[])wheel.cCoefficients.Clone();
 		aligning[0] = 3;
 		wheel.SetCCoefficients(aligning);

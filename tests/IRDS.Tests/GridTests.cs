@@ -49,6 +49,7 @@ public class GridTests
 	[InlineData("ai", 2)]
 	[InlineData("staging", 3)]
 	[InlineData("sheet", 3)]
+	[InlineData("no AI colours", 4)]
 	public void TheNumberOfCarsFollowsTheLimits(string limit, int expected)
 	{
 		RaceScene scene = Race.Start(s =>
@@ -78,6 +79,10 @@ public class GridTests
 			{
 				s.settings.assignCarsToAIDrivers = true;
 				s.settings.carsDrivers = new[] { new AICarsDrivers(), new AICarsDrivers() };
+			}
+			if (limit == "no AI colours")
+			{
+				s.settings.carAiColors = new Color32[0];
 			}
 		});
 		Assert.Equal(expected, Race.Cars().Length);
@@ -138,7 +143,8 @@ public class GridTests
 		IRDSLevelLoadVariables current = Object.FindObjectsOfType(typeof(IRDSLevelLoadVariables)).Cast<IRDSLevelLoadVariables>().Single(s => s.name == "CurrentLevelSettings");
 		Assert.Equal(0, current.levelOfAICarsMin);
 		Assert.Equal(1, current.levelOfAICarsMax);
-		Assert.All(Race.Cars(), c => Assert.InRange(c.humanError, 0.2f, 0.4f));
+		Assert.All(Race.Cars(), c => Assert.True(c.humanError <= 0.4f || c.humanError >= 0.6f));
+		Assert.Contains(Race.Cars(), c => c.humanError >= 0.6f);
 	}
 
 	[Fact]
@@ -185,6 +191,9 @@ public class GridTests
 		Assert.Equal(IRDSStatistics.raceStartTime, added.startTime);
 		Host.Step(1);
 		Assert.Equal(3, added.opponentCars.Count);
+		IRDSCarControllInput inputs = added.GetCarInputs();
+		Assert.True(scene.placeCars.RemoveCar(added));
+		Assert.DoesNotContain(inputs, scene.carCamera.cars);
 	}
 
 	[Fact]

@@ -28,16 +28,26 @@ public class VisualsTests
 	[Fact]
 	public void BrakeLightsRampUpTo5WhileBrakingAndFadeOut()
 	{
-		IRDSCarControllerAI car = Race.Solo();
+		IRDSCarControllerAI car = Race.Solo(s =>
+		{
+			// The first light holds two flares and a second light one.
+			IRDSCarVisuals prefab = s.carPrefab.GetComponent<IRDSCarVisuals>();
+			Transform second = new GameObject("BrakeLight2").transform;
+			second.parent = s.carPrefab.transform;
+			new GameObject("Flare2").AddComponent<LensFlare>().transform.parent = prefab.brakeLightsModel[0];
+			new GameObject("Flare3").AddComponent<LensFlare>().transform.parent = second;
+			prefab.brakeLightsModel = new[] { prefab.brakeLightsModel[0], second };
+		});
 		Transform lights = car.GetComponent<IRDSCarVisuals>().brakeLightsModel[0];
 		Material emissive = lights.renderer.materials[1];
-		LensFlare flare = lights.GetComponentsInChildren<LensFlare>()[0];
+		LensFlare[] flares = car.GetComponentsInChildren<LensFlare>();
+		Assert.Equal(3, flares.Length);
 		Host.Step(5);
-		Assert.False(flare.enabled);
+		Assert.All(flares, flare => Assert.False(flare.enabled));
 		Input.SetKey(KeyCode.DownArrow, true);
 		Host.Step(6);
 		Assert.Equal(1, emissive.GetFloat("_Intensity"), 3);
-		Assert.True(flare.enabled);
+		Assert.All(flares, flare => Assert.True(flare.enabled));
 		Host.Step(40);
 		Assert.Equal(5, emissive.GetFloat("_Intensity"));
 		Input.SetKey(KeyCode.DownArrow, false);
@@ -45,7 +55,7 @@ public class VisualsTests
 		Assert.Equal(4, emissive.GetFloat("_Intensity"), 3);
 		Host.Step(40);
 		Assert.Equal(0, emissive.GetFloat("_Intensity"));
-		Assert.False(flare.enabled);
+		Assert.All(flares, flare => Assert.False(flare.enabled));
 		Assert.Equal(0, lights.renderer.materials[0].GetFloat("_Intensity"));
 	}
 
