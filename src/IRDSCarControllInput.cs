@@ -432,7 +432,7 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 			// Top speed in km/h from the max RPM, the final drive and the last gear ratio, using
 			// the radius of the first wheel; e.g. 6000 rpm, overall ratio 3, radius 0.3 m gives
 			// about 226.
-			topSpeed = drivetrain.maxRPM / (drivetrain.finalDriveRatio * drivetrain.gearRatios[drivetrain.gearRatios.Length - 1]) * iRDSWheels[0].tireRadius * 2 * 3.1415927f * 60 / 1000;
+			topSpeed = drivetrain.maxRPM / (drivetrain.finalDriveRatio * drivetrain.gearRatios[drivetrain.gearRatios.Length - 1]) * iRDSWheels[0].tireRadius * 2 * Mathf.PI * 60 / 1000;
 			}
 			else
 			{
@@ -752,7 +752,7 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 		// local space, then restored.
 		Quaternion current = myTransform.rotation;
 		Vector3 currentPos = myTransform.position;
-		myTransform.rotation = Quaternion.Euler(Vector3.zero);
+		myTransform.rotation = Quaternion.identity;
 		myTransform.position = Vector3.zero;
 		
 		b = new Bounds(myTransform.position, Vector3.zero);

@@ -655,7 +655,7 @@ public class IRDSCarDamage : MonoBehaviour
         Bounds meshSize;
 
         localRotation = myTransform.rotation;
-        myTransform.rotation = Quaternion.Euler(Vector3.zero);
+        myTransform.rotation = Quaternion.identity;
         // Bounds start from a zero-size box at the car's position, so the pivot always lies inside
         // the measured size.
         meshSize = new Bounds(myTransform.position, Vector3.zero);
