@@ -324,7 +324,7 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 
 	void Awake ()
 	{
-		drivetrain = GetComponent(typeof(IRDSDrivetrain)) as IRDSDrivetrain;
+		drivetrain = GetComponent<IRDSDrivetrain>();
 		body = GetComponent<Rigidbody>();
 		myTransform = transform;
 			
@@ -615,14 +615,14 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 		{
 			if(currentCarAngle > 3)
 			{
-				iRDSWheels[RRindex].BrakeK = Mathf.Clamp(1f * escFactor, 0f, 2000f / iRDSWheels[RRindex].rimWidth_MM);
+				iRDSWheels[RRindex].BrakeK = Mathf.Clamp(escFactor, 0f, 2000f / iRDSWheels[RRindex].rimWidth_MM);
 				
 				escTriggered = true;
 			}
 			
 			if(currentCarAngle < -3)
 			{
-				iRDSWheels[RLindex].BrakeK = Mathf.Clamp(1f * escFactor, 0f, 2000f / iRDSWheels[RLindex].rimWidth_MM);
+				iRDSWheels[RLindex].BrakeK = Mathf.Clamp(escFactor, 0f, 2000f / iRDSWheels[RLindex].rimWidth_MM);
 				
 				escTriggered = true;
 			}
@@ -768,6 +768,6 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 		myTransform.rotation = current;
 		myTransform.position = currentPos;
 		
-		return new Vector3(b.size.x, b.size.y, b.size.z);
+		return b.size;
 	}
 }

@@ -163,7 +163,7 @@ public class IRDSCarDamage : MonoBehaviour
             ParticleEmitter[] particleList = skidmarks.GetComponentsInChildren<ParticleEmitter>();
             foreach (ParticleEmitter particle in particleList)
             {
-                if (particle.name.ToString().Contains("Sparks"))
+                if (particle.name.Contains("Sparks"))
                 {
                     sparksEmitter = particle;
                 }

@@ -211,7 +211,7 @@ public class IRDSCarGUI : MonoBehaviour {
 				// A layout switch happens only when the followed car differs from the one last
 				// laid out, compared by instance ID. This switch is a full rebuild, so it does not
 				// run every frame.
-				if( !carInstance || carInstance.GetInstanceID().ToString() != carAI.GetInstanceID().ToString() )
+				if( !carInstance || carInstance.GetInstanceID() != carAI.GetInstanceID() )
 				{
 					IRDSPerCarGUI carGUI = carAI.GetComponent<IRDSPerCarGUI>();
 					if( carGUI )
@@ -306,14 +306,14 @@ public class IRDSCarGUI : MonoBehaviour {
 	/// </summary>
 	void getGears() {
 		if (irdsDrive.gear == 0){
-			gearGUIText.guiText.text = "R";
+			gearGUIText.text = "R";
 		}
 		 
 		else if(irdsDrive.gear==1){
-			gearGUIText.guiText.text = "N";
+			gearGUIText.text = "N";
 		}
 		else{
-			gearGUIText.guiText.text = ((int)irdsDrive.gear - 1).ToString();
+			gearGUIText.text = (irdsDrive.gear - 1).ToString();
 		}
 	}
 	
@@ -336,7 +336,7 @@ public class IRDSCarGUI : MonoBehaviour {
 	}
 	
 	void getSpeed() {
-		speedGUIText.guiText.text = Mathf.RoundToInt(speedo).ToString();
+		speedGUIText.text = Mathf.RoundToInt(speedo).ToString();
 	}
 	
 	public void createSpeedGUI() {
@@ -464,7 +464,7 @@ public class IRDSCarGUI : MonoBehaviour {
 		tachoBarGUITexture.transform.localScale = Vector3.zero;
 		// The bar starts at full width here. getAccel then scales it each frame while
 		// analogTachoBar is on.
-		tachoBarGUITexture.guiTexture.pixelInset = new Rect( dialPos.x * rpmBarDialscreenWidth, 
+		tachoBarGUITexture.pixelInset = new Rect( dialPos.x * rpmBarDialscreenWidth, 
 		                                               dialPos.y * rpmBarDialscreenHeight, 
 		                                                dialRpmWidth * proportionalSize, 
 		                                                dialRpmHeight * proportionalSize);
@@ -527,7 +527,7 @@ public class IRDSCarGUI : MonoBehaviour {
 	/// dial. For example, 3500 of 7000 gives half the width.
 	/// </summary>
 	void getAccel() {
-		tachoBarGUITexture.guiTexture.pixelInset = new Rect(	
+		tachoBarGUITexture.pixelInset = new Rect(	
 			dialPos.x * rpmBarDialscreenWidth, 
 			dialPos.y * rpmBarDialscreenHeight, 
 			dialRpmWidth * (rpm / irdsDrive.maxRPM) * proportionalSize, 
@@ -554,7 +554,7 @@ public class IRDSCarGUI : MonoBehaviour {
 		fuelBarGUITexture.transform.localScale = Vector3.zero;
 		// The bar starts at twice the dial height. getFuel then resizes it each frame while
 		// analogBarFuel is on.
-		fuelBarGUITexture.guiTexture.pixelInset = new Rect( 	dialFuelPos.x * fuelBarDialscreenWidth, 
+		fuelBarGUITexture.pixelInset = new Rect( 	dialFuelPos.x * fuelBarDialscreenWidth, 
 		                                               		dialFuelPos.y * fuelBarDialscreenHeight, 
 		                                                	dialFuelWidth * proportionalSize, 
 		                                                	dialFuelHeight * 2f * proportionalSize);
@@ -565,7 +565,7 @@ public class IRDSCarGUI : MonoBehaviour {
 	/// The bar height is mass over maxMass. For example, 600 of 1200 gives half of dialFuelHeight.
 	/// </summary>
 	void getFuel(){
-		fuelBarGUITexture.guiTexture.pixelInset = new Rect(
+		fuelBarGUITexture.pixelInset = new Rect(
 			dialFuelPos.x * fuelBarDialscreenWidth, 
 			dialFuelPos.y * fuelBarDialscreenHeight, 
 			dialFuelWidth * proportionalSize, 
@@ -732,7 +732,7 @@ public class IRDSCarGUI : MonoBehaviour {
 	/// </summary>
 	public void EditorUpdate(Vector2 sceneScreen){
 
-		proportionalSize = (float)sceneScreen.x / 1500f;
+		proportionalSize = sceneScreen.x / 1500f;
 
 		rpmBarDialscreenWidth = sceneScreen.x - dialRpmWidth * proportionalSize;
 		rpmBarDialscreenHeight = sceneScreen.y - dialRpmHeight * proportionalSize;

@@ -114,13 +114,13 @@ public class IRDSCarVisuals : MonoBehaviour {
                 index++;
             }
         }
-        iRDSCarControll = (IRDSCarControllInput)GetComponent(typeof(IRDSCarControllInput));
+        iRDSCarControll = GetComponent<IRDSCarControllInput>();
         // Every per-wheel array is sized to the controller's wheel list. The same list is walked
         // in tireModelVisuals, so the indexes line up only while that list keeps the same length
         // and order.
         offsetMultipler = new float[iRDSCarControll.iRDSWheels.Length];
-        soundController = (IRDSSoundController)GetComponent(typeof(IRDSSoundController));
-        drivetrain = (IRDSDrivetrain)GetComponent(typeof(IRDSDrivetrain));
+        soundController = GetComponent<IRDSSoundController>();
+        drivetrain = GetComponent<IRDSDrivetrain>();
         irdsSkidsmarks = (IRDSSkidmarks)FindObjectOfType(typeof(IRDSSkidmarks));
         ChangeWheelEmission = new int[iRDSCarControll.iRDSWheels.Length];
         lastDeltaPos = new Vector3[iRDSCarControll.iRDSWheels.Length];
@@ -373,7 +373,7 @@ public class IRDSCarVisuals : MonoBehaviour {
              //Basic Visuals.
             if(iRDSWheels.tireModel != null)
             {
-                bool wheelLeftTest = iRDSWheels.wheelPosition == "RL" || iRDSWheels.wheelPosition == "FL" ? true : false;
+                bool wheelLeftTest = iRDSWheels.wheelPosition == "RL" || iRDSWheels.wheelPosition == "FL";
                 // With DamperState 1 the model sits at its rest position; lower values drop it by
                 // a share of the suspension distance.
                 iRDSWheels.tireModel.transform.localPosition = Vector3.up * ((iRDSWheels.wearFactor - 1) * iRDSWheels.suspensionTravel);
@@ -458,7 +458,7 @@ public class IRDSCarVisuals : MonoBehaviour {
                     {
                         foreach (Material brakeMaterial in brakeLight.renderer.materials)
                         {
-                            if (brakeMaterial && brakeMaterial.shader.name.ToString() == "Car/LightsEmmissive" )
+                            if (brakeMaterial && brakeMaterial.shader.name == "Car/LightsEmmissive" )
                             {
                                 mirrorFirstCull[index] = index3;
                             }
@@ -478,7 +478,7 @@ public class IRDSCarVisuals : MonoBehaviour {
         {
             // Fires on throttle lift above the limiter divided by 1.2, or while nitro is in use if
             // useBackFireForNitro is set.
-            if ((drivetrain.rpm > drivetrain.maxRPM/1.2f && drivetrain.EngineStall <0.25f) || (drivetrain.nitroFuel > 0 && drivetrain.useNitro && useBackFireForNitro == true))
+            if ((drivetrain.rpm > drivetrain.maxRPM/1.2f && drivetrain.EngineStall <0.25f) || (drivetrain.nitroFuel > 0 && drivetrain.useNitro && useBackFireForNitro))
             {
                 // With no gas, size follows RPM. For example, 6000 RPM against a 7000 limiter
                 // gives 12/7000*0.2*745.6999 ≈ 0.26.
@@ -493,7 +493,7 @@ public class IRDSCarVisuals : MonoBehaviour {
                         backFires.startSize = size * particleMultiplier;
                         backFires.enableEmission = true;
                     }
-                    if (useBackFireLight == true)
+                    if (useBackFireLight)
                     {
                         foreach (Light backFireLightSP in backFireLights)
                         {
@@ -506,7 +506,7 @@ public class IRDSCarVisuals : MonoBehaviour {
                 }
                 else
                 {
-                    if (useBackFireLight == true)
+                    if (useBackFireLight)
                     {
                         foreach (Light backFireBlips in backFireLights)
                         {
@@ -528,7 +528,7 @@ public class IRDSCarVisuals : MonoBehaviour {
                 {
                     backFires.enableEmission = false;
                 }
-                if (useBackFireLight == true)
+                if (useBackFireLight)
                 {
                     foreach (Light backFireBlips in backFireLights)
                     {

@@ -290,17 +290,17 @@ public class IRDSPlaceCars : MonoBehaviour {
                                     {
                                         // Only the first entry of selectedCarColor is used; an
                                         // empty array leaves the material colours unchanged.
-                                        if (currentLevelSettings.selectedCarColor.Length != 0 && mymaterial.shader.name.ToString() == myshader.name.ToString())
+                                        if (currentLevelSettings.selectedCarColor.Length != 0 && mymaterial.shader.name == myshader.name)
                                         {
-                                            mymaterial.SetColor(property, (Color)currentLevelSettings.selectedCarColor[0]);
+                                            mymaterial.SetColor(property, currentLevelSettings.selectedCarColor[0]);
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    if (currentLevelSettings.selectedCarColor.Length != 0 && mymaterial.shader.name.ToString() == myshader.name.ToString())
+                                    if (currentLevelSettings.selectedCarColor.Length != 0 && mymaterial.shader.name == myshader.name)
                                     {
-                                        mymaterial.SetColor("_Color", (Color)currentLevelSettings.selectedCarColor[0]);
+                                        mymaterial.SetColor("_Color", currentLevelSettings.selectedCarColor[0]);
                                     }
                                 }
                             }
@@ -363,18 +363,18 @@ public class IRDSPlaceCars : MonoBehaviour {
                                 {
                                     foreach (string property in currentLevelSettings.shaderColorPropertyName)
                                     {
-                                        if (currentLevelSettings.otherPlayers[playerCounts - 1].selectedCarColor.Length != 0 && mymaterial.shader.name.ToString() == myshader.name.ToString())
+                                        if (currentLevelSettings.otherPlayers[playerCounts - 1].selectedCarColor.Length != 0 && mymaterial.shader.name == myshader.name)
                                         {
-                                            mymaterial.SetColor(property, (Color)currentLevelSettings.otherPlayers[playerCounts - 1].selectedCarColor[0]);
+                                            mymaterial.SetColor(property, currentLevelSettings.otherPlayers[playerCounts - 1].selectedCarColor[0]);
                                         }
                                     }
                                 }
                                 else
                                 {
 
-                                    if (currentLevelSettings.otherPlayers[playerCounts - 1].selectedCarColor.Length != 0 && mymaterial.shader.name.ToString() == myshader.name.ToString())
+                                    if (currentLevelSettings.otherPlayers[playerCounts - 1].selectedCarColor.Length != 0 && mymaterial.shader.name == myshader.name)
                                     {
-                                        mymaterial.SetColor("_Color", (Color)currentLevelSettings.otherPlayers[playerCounts - 1].selectedCarColor[0]);
+                                        mymaterial.SetColor("_Color", currentLevelSettings.otherPlayers[playerCounts - 1].selectedCarColor[0]);
                                     }
                                 }
                             }
@@ -468,7 +468,7 @@ public class IRDSPlaceCars : MonoBehaviour {
                         {
                             // Only materials using one of the listed car shaders are recoloured;
                             // others keep their own colours.
-                            if (mymaterial.shader.name.ToString() == myshader.name.ToString())
+                            if (mymaterial.shader.name == myshader.name)
                             {
                                 if (currentLevelSettings.shaderColorPropertyName.Length != 0)
                                 {
@@ -485,7 +485,7 @@ public class IRDSPlaceCars : MonoBehaviour {
                                         }
                                         else if (currentLevelSettings.carAiColors.Length != 0)
                                         {
-                                            mymaterial.SetColor(property, (Color)currentLevelSettings.carAiColors[driverCounter]);
+                                            mymaterial.SetColor(property, currentLevelSettings.carAiColors[driverCounter]);
                                         }
                                     }
                                 }
@@ -499,7 +499,7 @@ public class IRDSPlaceCars : MonoBehaviour {
                                     {
                                         if (currentLevelSettings.carAiColors.Length != 0)
                                         {
-                                            mymaterial.SetColor("_Color", (Color)currentLevelSettings.carAiColors[driverCounter]);
+                                            mymaterial.SetColor("_Color", currentLevelSettings.carAiColors[driverCounter]);
                                         }
                                     }
                                 }
@@ -737,18 +737,18 @@ public class IRDSPlaceCars : MonoBehaviour {
                     {
                         foreach (string property in currentLevelSettings.shaderColorPropertyName)
                         {
-                            if (controls.selectedCarColor.Length != 0 && mymaterial.shader.name.ToString() == myshader.name.ToString())
+                            if (controls.selectedCarColor.Length != 0 && mymaterial.shader.name == myshader.name)
                             {
-                                mymaterial.SetColor(property, (Color)controls.selectedCarColor[0]);
+                                mymaterial.SetColor(property, controls.selectedCarColor[0]);
                             }
                         }
                     }
                     else
                     {
-                        if (controls.selectedCarColor.Length != 0 && mymaterial.shader.name.ToString() == myshader.name.ToString())
+                        if (controls.selectedCarColor.Length != 0 && mymaterial.shader.name == myshader.name)
                         {
                              
-                            mymaterial.SetColor("_Color", (Color)controls.selectedCarColor[0]);
+                            mymaterial.SetColor("_Color", controls.selectedCarColor[0]);
 
                         }
                     }
@@ -803,7 +803,7 @@ public class IRDSPlaceCars : MonoBehaviour {
             {
                 foreach (Shader myshader in currentLevelSettings.carShader)
                 {
-                    if (mymaterial.shader.name.ToString() == myshader.name.ToString())
+                    if (mymaterial.shader.name == myshader.name)
                     {
                         if (currentLevelSettings.shaderColorPropertyName.Length != 0)
                         {

@@ -1179,7 +1179,7 @@ public class IRDSWheel : MonoBehaviour {
 		} else {
 			if( Mathf.Abs(slipRatio/maxSlipBase) * (1-Input.absSlipLimit) > 1 && Input.GetCarSpeed() > 6 && brake > 0 ){
 				Input.absTriggered = true;
-				return brake = 0;
+				return 0;
 			}
 		}
 		

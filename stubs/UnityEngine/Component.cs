@@ -39,11 +39,6 @@ namespace UnityEngine
 			get { return GetComponent<GUIText>(); }
 		}
 
-		public GUITexture guiTexture
-		{
-			get { return GetComponent<GUITexture>(); }
-		}
-
 		public ParticleEmitter particleEmitter
 		{
 			get { return GetComponent<ParticleEmitter>(); }
