@@ -603,15 +603,14 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 	{
 		escTriggered = false;
 
-		var localVelocity = bodyVelocity;
 
-		currentCarAngle = Mathf.Atan2(localVelocity.x, localVelocity.z) * Mathf.Rad2Deg;
+		currentCarAngle = Mathf.Atan2(bodyVelocity.x, bodyVelocity.z) * Mathf.Rad2Deg;
 
 		if(escFactor == 0 || !escEnable) return;
 
 		// Driving forward above speed 8 with more than 3 degrees of drift, one rear wheel brakes at
 		// escFactor, capped at 2000 divided by the rim width in mm.
-		if(carSpeed > 8 && localVelocity.z > 0)
+		if(carSpeed > 8 && bodyVelocity.z > 0)
 		{
 			if(currentCarAngle > 3)
 			{
@@ -728,15 +727,14 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 		clampFactor = Mathf.Clamp(clampFactor,-1,1);
 		
 		
-		var localVelocity = bodyVelocity;
 
-		currentCarAngle = Mathf.Atan2(localVelocity.x, localVelocity.z) * Mathf.Rad2Deg;
+		currentCarAngle = Mathf.Atan2(bodyVelocity.x, bodyVelocity.z) * Mathf.Rad2Deg;
 
 		steer = steer + clampFactor;
 				
 		// Countersteers in proportion to the drift angle only when moving forward above speed 3,
 		// reaching the full factor at twice the steering limit.
-		if(Mathf.Abs(currentCarAngle) > 1f && carSpeed > 3 && localVelocity.z > 0)
+		if(Mathf.Abs(currentCarAngle) > 1f && carSpeed > 3 && bodyVelocity.z > 0)
 		{
 			steer += Mathf.Clamp(currentCarAngle / (angle * 2) , -1, 1) * steerHelpFactor;
 		}

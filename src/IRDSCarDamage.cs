@@ -309,13 +309,11 @@ public class IRDSCarDamage : MonoBehaviour
     {
         if (Time.timeScale != 0 && collision.contacts.Length > 0)
         {
-            Vector3 relativeVelocity;
             Vector3 combinedVelocity = Vector3.zero;
             foreach (ContactPoint contact in collision.contacts)
             {
                 Collider otherCollider = contact.otherCollider;
                 Collider thisCollider = contact.thisCollider;
-                relativeVelocity = collision.relativeVelocity;
                 // Contacts that involve a wheel are ignored so that ordinary driving does not
                 // scrape.
                 if (otherCollider.GetType() != typeof(WheelCollider) && thisCollider.GetType() != typeof(WheelCollider))

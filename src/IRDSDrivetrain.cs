@@ -664,8 +664,7 @@ public class IRDSDrivetrain : MonoBehaviour
 		}
 		else
 		{
-			float localPression = growlPSI;
-			Pression = localPression > 0 ? localPression : 0;
+			Pression = growlPSI > 0 ? growlPSI : 0;
 		}
 		//Limit IRDSEngine RPM
 		if(rpm > maxRPM)

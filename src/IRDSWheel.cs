@@ -619,10 +619,8 @@ public class IRDSWheel : MonoBehaviour {
 		grandSlipLong = ( fCoefficients[1] * fz + fCoefficients[2] ) * fz * tempUsedMu;
 		grandSlipLong /= staticLoad * 1.3f;
 		
-		float longFull = Cfz * Mathf.Sin( fCoefficients[0] * Mathf.Atan( X2 * DivX1 + X4*( Mathf.Atan( X2 * DivX1) - X2 * DivX1 ) ) );
-		
 		// Get longitudinal force.
-		return longFull;
+		return Cfz * Mathf.Sin( fCoefficients[0] * Mathf.Atan( X2 * DivX1 + X4*( Mathf.Atan( X2 * DivX1) - X2 * DivX1 ) ) );
 	}
 	
 	float CalcLateralForce( float Fz, float slipAngle, float camber ) // Pacejka 2002
@@ -1073,9 +1071,8 @@ public class IRDSWheel : MonoBehaviour {
 
 	// static friction
 			
-			Vector3 vVvalue = parentRigidBody.velocity;
 			// Static friction applies only when body speed is at most sqrt(8) ≈ 2.83 m/s.
-			float vv = vVvalue.sqrMagnitude;
+			float vv = parentRigidBody.velocity.sqrMagnitude;
 			if(vv <= 8){
 				/// static friction cylindr
 				Vector3 axisCF = Vector3.Cross(tireMesh.forward, tireNormal);
@@ -1262,12 +1259,11 @@ public class IRDSWheel : MonoBehaviour {
 	/// <summary>
 	/// max
 	/// </summary>
-	Vector2 CalcMaxLongitudinalLateralSlips(float Fn1) {
-		// Fn1 is in newtons. Each scan steps the slip by 0.001 until the force stops rising, then
+	Vector2 CalcMaxLongitudinalLateralSlips(float Fz) {
+		// Fz is in newtons. Each scan steps the slip by 0.001 until the force stops rising, then
 		// returns the previous step: lateral in radians, longitudinal as a ratio. The lateral scan
 		// only stops after a positive peak, and neither scan has an upper limit, so the curves
 		// need a peak.
-		float Fz = Fn1;
 		float tempMax = 0;
 		Vector2 tempSlip = Vector2.zero;
 		float filter = 0.001f;
