@@ -410,15 +410,15 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 			GetComponent<Rigidbody>().maxAngularVelocity = 10f;
 			
 			Vector3 carSize = CarSize();
-			var natural_mass = GetComponent<Rigidbody>().mass;
+			var mass = GetComponent<Rigidbody>().mass;
 			// Box inertia from the renderer bounds: m/12 times the sum of the squares of the two
 			// other sides.
-			var tensor_x = 1f/12f * natural_mass * (carSize.x * carSize.x + carSize.z * carSize.z);
-			var tensor_y = 1f/12f * natural_mass * (carSize.y * carSize.y + carSize.z * carSize.z);
-			var tensor_z = 1f/12f * natural_mass * (carSize.y * carSize.y + carSize.x * carSize.x);
+			var tensorX = 1f/12f * mass * (carSize.x * carSize.x + carSize.z * carSize.z);
+			var tensorY = 1f/12f * mass * (carSize.y * carSize.y + carSize.z * carSize.z);
+			var tensorZ = 1f/12f * mass * (carSize.y * carSize.y + carSize.x * carSize.x);
 			
 			// The x and y terms are swapped when assigned, so the yaw axis gets the x-and-z term.
-			GetComponent<Rigidbody>().inertiaTensor = new Vector3(tensor_y, tensor_x, tensor_z);
+			GetComponent<Rigidbody>().inertiaTensor = new Vector3(tensorY, tensorX, tensorZ);
 			GetComponent<Rigidbody>().inertiaTensor *= inertiaFactor;
 			GetComponent<Rigidbody>().useConeFriction = false;//using cone friction model caused lots of wobble and jitter
 			
@@ -520,11 +520,11 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 			
 		// Marks wheels on a surface whose dynamic friction is exactly 1; onTrack needs the first
 		// four all marked, so the car must have at least four wheels.
-		bool[] all = new bool[iRDSWheels.Length];
+		bool[] onTrackWheels = new bool[iRDSWheels.Length];
 		
 		int x = 0;
 		
-		var steer_h = SteerHelp(steerInput);
+		var helpedSteer = SteerHelp(steerInput);
 		
 		onGround = true;
 		
@@ -533,12 +533,12 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 		{
 			wheel.BrakeK = inputBrake;
 			wheel.HandBrakeK = hBrakeInput;
-			wheel.steeringAngle = Mathf.Clamp(steer_h, -1,1);
+			wheel.steeringAngle = Mathf.Clamp(helpedSteer, -1,1);
 			slipVelo += wheel.slipVelo;
 			
 			if(wheel.GetHit().collider != null)
 			{
-				all[x] = wheel.GetHit().collider.material ? wheel.GetHit().collider.material.dynamicFriction == 1f : false;
+				onTrackWheels[x] = wheel.GetHit().collider.material ? wheel.GetHit().collider.material.dynamicFriction == 1f : false;
 			}
 
 
@@ -554,7 +554,7 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 		
 		slipVelo /= iRDSWheels.Length;
 
-		if(all[0] == true && all[1] == true && all[2] == true && all[3] == true)
+		if(onTrackWheels[0] && onTrackWheels[1] && onTrackWheels[2] && onTrackWheels[3])
 		{
 			onTrack = true;
 		}
@@ -570,26 +570,26 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 		
 		foreach(IRDSWheel iRDSWheel in iRDSWheels)
 		{
-			var localWheelPosition = myTransform.InverseTransformPoint(iRDSWheel.transform.position).x;	 
-			var localWheelPositionZFL = myTransform.InverseTransformPoint(iRDSWheel.transform.position).z ;	 
+			var localX = myTransform.InverseTransformPoint(iRDSWheel.transform.position).x;	 
+			var localZ = myTransform.InverseTransformPoint(iRDSWheel.transform.position).z ;	 
 			// A wheel exactly on the centre line in x or z matches no branch, keeps its old
 			// position name and sets no index, so that index stays 0.
-			if(localWheelPosition < 0 && localWheelPositionZFL > 0)
+			if(localX < 0 && localZ > 0)
 			{
 				iRDSWheels[i].wheelPosition = "FL";
 				FLindex = i;
 			}
-			else if(localWheelPosition > 0 && localWheelPositionZFL > 0)
+			else if(localX > 0 && localZ > 0)
 			{
 				iRDSWheels[i].wheelPosition = "FR";
 				FRindex = i;
 			}
-			else if(localWheelPosition < 0 && localWheelPositionZFL < 0)
+			else if(localX < 0 && localZ < 0)
 			{
 				iRDSWheels[i].wheelPosition = "RL";
 				RLindex = i;
 			}
-			else if(localWheelPosition > 0 && localWheelPositionZFL < 0)
+			else if(localX > 0 && localZ < 0)
 			{
 				iRDSWheels[i].wheelPosition = "RR";
 				RRindex = i;
@@ -685,15 +685,15 @@ public class IRDSCarControllInput : MonoBehaviour {		//Main Car Class
 		slip /= count;
 		
 		// A higher steerHelpFactor raises the slip needed before the steer offset starts to wind.
-		bool treshold = slip * (1 - steerHelpFactor) > 1;
+		bool overThreshold = slip * (1 - steerHelpFactor) > 1;
 
 		// While over the threshold the offset moves 0.01 per step against the steering; otherwise
 		// it decays toward zero, slowly at high slip and fast at low slip.
-		if(treshold && steer > 0)
+		if(overThreshold && steer > 0)
 		{
 			clampFactor -= 0.01f;
 		}
-		else if(treshold && steer < 0)
+		else if(overThreshold && steer < 0)
 		{
 			clampFactor += 0.01f;
 		}

@@ -38,7 +38,7 @@ public class IRDSDrivetrain : MonoBehaviour
 	/// <summary>
 	/// Scales the nitro and fuel-mass drain per unit of output for each fixed step.
 	/// </summary>
-	private const float HorsePower =  																			0.000069298833651761206762086388821f;
+	private const float FuelDrainRate =  																			0.000069298833651761206762086388821f;
 	public float fuelConsumptionMultiplier = 1f;
 	public float nitroFuel = 100;
 	public float nitroBoostDurability = 0.5f;
@@ -51,7 +51,7 @@ public class IRDSDrivetrain : MonoBehaviour
 	public float originalPower;
 	private float originalTorque;
 	public IRDSWheel[] driveWheels;
-	private const float instability = 3.7854118f;
+	private const float LitresPerGallon = 3.7854118f;
 	public Transform fuelTank;
 	public float clutchInput;
 	//** Smoothing
@@ -62,7 +62,7 @@ public class IRDSDrivetrain : MonoBehaviour
 	public float HorsePowert;
 	public float HorsePowerMit;
 	public float outputValue;
-	private Rigidbody rigidbod;
+	private Rigidbody body;
 	public int gearWanted;
 	public float lastTimeShifted;
 	public float lastStartEngineTime;
@@ -364,7 +364,7 @@ public class IRDSDrivetrain : MonoBehaviour
 		// grows with the boosted torque.
 		curTorque *= Mathf.Clamp(3*nitroBoostDurability , 1.1f, 
 		                         float.MaxValue);
-		nitroFuel -= curTorque * HorsePower * 
+		nitroFuel -= curTorque * FuelDrainRate * 
 			Time.fixedDeltaTime * Mathf.Clamp(nitroBoostDurability, 0.1f,
 		                                                float.MaxValue) * 10;
 		}
@@ -376,7 +376,7 @@ public class IRDSDrivetrain : MonoBehaviour
 		// The fuel tank's Rigidbody mass stands for the fuel left. It only drains while the mass
 		// is at least 0.1.
 		if(fuelTank != null && fuelTank.rigidbody.mass >= 0.1f && fuelConsume)
-		fuelTank.rigidbody.mass -= HorsePowerMit * HorsePower * 
+		fuelTank.rigidbody.mass -= HorsePowerMit * FuelDrainRate * 
 			Time.fixedDeltaTime * fuelConsumptionMultiplier;
 
 		//End Of Fuel Consumption
@@ -395,7 +395,7 @@ public class IRDSDrivetrain : MonoBehaviour
 	}
 	void Start()
 	{
-		rigidbod = rigidbody;
+		body = rigidbody;
 		// These base values are snapshotted once. FixedUpdate derives the live maxPower, maxTorque
 		// and mimRPM from them each step.
 		originalPower = maxPower;
@@ -408,8 +408,8 @@ public class IRDSDrivetrain : MonoBehaviour
 	/// </summary>
 	void OnCollisionEnter()
 	{
-		if(rigidbod.isKinematic)
-			rigidbod.isKinematic = false;
+		if(body.isKinematic)
+			body.isKinematic = false;
 	
 	}
 	void FixedUpdate()
@@ -460,9 +460,9 @@ public class IRDSDrivetrain : MonoBehaviour
 			maxTorque = originalTorque * totalPower;
 				
 			// A ratio of 0, as in neutral, sends the step down the free-revving branch below.
-			float GearRatio = gearRatios[gear] * finalDriveRatio;
+			float gearRatio = gearRatios[gear] * finalDriveRatio;
 			// Reflected inertia grows with the square of the overall ratio.
-			float drivetrainInertia = engineInertia * Sqr(GearRatio);
+			float drivetrainInertia = engineInertia * Sqr(gearRatio);
 			float frictionTorque = (engineBaseFriction + rpm * engineRPMFriction);
 			// Engine torque is scaled by the larger of EngineStall and V8EngineStall, and both are
 			// kept in 0..1.
@@ -481,7 +481,7 @@ public class IRDSDrivetrain : MonoBehaviour
 			}
 
 			// A clutch below 0.3 counts as disengaged.
-			if(GearRatio == 0 || clutchInput < 0.3f)
+			if(gearRatio == 0 || clutchInput < 0.3f)
 			{
 				//Neutral
 				float wheelTorque = (torque - frictionTorque) / engineInertia;
@@ -505,12 +505,12 @@ public class IRDSDrivetrain : MonoBehaviour
 				//Spin IRDSEngine
 				Vector3 torqueVector = -engineOrientation * torque;
 				if(!float.IsNaN(torqueVector.sqrMagnitude))
-				rigidbod.AddTorque(torqueVector);
+				body.AddTorque(torqueVector);
 			}
 			else
 			{
 				// At near standstill with zero EngineStall, no drive torque reaches the wheels.
-				if( rigidbod.velocity.sqrMagnitude <= 1f && EngineStall == 0)
+				if( body.velocity.sqrMagnitude <= 1f && EngineStall == 0)
 				torque = 0;
 
 				// driveWheels must already be filled, for example by SetDrivetrain.
@@ -524,22 +524,22 @@ public class IRDSDrivetrain : MonoBehaviour
 					// higher coefficients.
 					float locking = (averageVelocity - wheel.angularVelocity) * differentialLockCoefficient;
 					wheel.engineFrictionTorque = drivetrainInertia * wheelProportion;
-					wheel.RRC = frictionTorque * Mathf.Abs(GearRatio) * wheelProportion;
-					wheel.totalTorque = torque * GearRatio * wheelProportion + locking * clutchInput;
+					wheel.RRC = frictionTorque * Mathf.Abs(gearRatio) * wheelProportion;
+					wheel.totalTorque = torque * gearRatio * wheelProportion + locking * clutchInput;
 					//IRDSEngine Power Meter
 					outputValue += wheel.totalTorque * wheelProportion;
 				}
-				float test =0;
+				float rpmVelocity =0;
 				// The engine speed follows the wheel speed times the ratio, damped over about
 				// three frames.
-				customRpm = Mathf.SmoothDamp(customRpm, averageVelocity * GearRatio, ref test, Time.deltaTime * 3f);
+				customRpm = Mathf.SmoothDamp(customRpm, averageVelocity * gearRatio, ref rpmVelocity, Time.deltaTime * 3f);
 			}
 			// A negative ratio, as in reverse, flips the sign of the power meter.
-			outputValue *= Mathf.Sign(GearRatio);
+			outputValue *= Mathf.Sign(gearRatio);
 		
 			rpm = customRpm * 9.549296f;
 			// In first gear or reverse, idle is raised by EngineStall × maxRPM / 3. At 1 with 6400
-			// that adds about 2133 rpm. Line 392 resets it each step.
+			// that adds about 2133 rpm. The fuel check at the top of the step resets it.
 			if(gear == 2 || gear == 0)
 			mimRPM += EngineStall * maxRPM / 3f;
 
@@ -555,7 +555,7 @@ public class IRDSDrivetrain : MonoBehaviour
 			
 			//RPM Smoothing 
 			if(rpm < mimRPM && automaticClucth ||  rpm < mimRPM && 
-			   automaticClucth == false && EngineStall > 0.5f)
+			   !automaticClucth && EngineStall > 0.5f)
 				rpm =(mimRPM);
 
 			// Shifting runs after rpm is settled for this step.
@@ -576,7 +576,7 @@ public class IRDSDrivetrain : MonoBehaviour
 			{
 				Vector3 torqueVector = -engineOrientation * Random.Range(-maxTorque*10,maxTorque*10);
 				if(!float.IsNaN(torqueVector.sqrMagnitude))
-				rigidbod.AddTorque(torqueVector);
+				body.AddTorque(torqueVector);
 			}else
 			{
 				if(Time.time-lastStartEngineTime < engineStartingTime+ engineCrankTime)
@@ -655,32 +655,32 @@ public class IRDSDrivetrain : MonoBehaviour
 
 	float CalcTurbo()
 	{
-		float Pression;
+		float pressure;
 		if(rpm < turboRPM)
 		{
 			// Boost follows the same rising parabola as torque, reaching growlPSI at turboRPM and
 			// holding it above that.
-			Pression = growlPSI * (-Sqr(rpm / turboRPM - 1) + 1);
+			pressure = growlPSI * (-Sqr(rpm / turboRPM - 1) + 1);
 		}
 		else
 		{
-			Pression = growlPSI > 0 ? growlPSI : 0;
+			pressure = growlPSI > 0 ? growlPSI : 0;
 		}
 		//Limit IRDSEngine RPM
 		if(rpm > maxRPM)
 		{
-			Pression = growlPSI;
-			if(Pression < 0)
+			pressure = growlPSI;
+			if(pressure < 0)
 			{
-				Pression = 0;
+				pressure = 0;
 			}
 		}
 		//Gas Check
 		if(rpm < 0)
 		{
-			Pression = 0;
+			pressure = 0;
 		}
-		return Pression;
+		return pressure;
 	}
 
 	/// <summary>

@@ -9,9 +9,9 @@ using A;
 public class IRDSWheel : MonoBehaviour {
 
 	Transform tireMesh;
-	Transform identity;
+	Transform camberTransform;
 	Rigidbody parentRigidBody;
-	IRDSCarControllInput Input;
+	IRDSCarControllInput carController;
 		
 	float tireSupportedWeightN;
 	float staticLoad;
@@ -134,7 +134,7 @@ public class IRDSWheel : MonoBehaviour {
 	/// get camber rotator.
 	/// </summary>
 	public Transform GetCamberTransform(){
-		return identity;	
+		return camberTransform;	
 	}
 
 	/// <summary>
@@ -541,16 +541,16 @@ public class IRDSWheel : MonoBehaviour {
 		// Slip ratio is (rim speed - ground speed) / |ground speed|, faded in linearly up to 6 m/s
 		// so it stays small near standstill. Example: ground 3 m/s and rim 4 m/s give (4-3)/3 =
 		// 0.33, times 0.5 = 0.17. Zero ground speed returns 0.
-		float topSpeed = 6f;
+		float fadeSpeed = 6f;
 		float velo = Mathf.Abs(locVelo.z);
 		if(velo == 0)
 			return 0;
 			
-		float clampSpeed = Mathf.Clamp01(velo/topSpeed);	
+		float clampSpeed = Mathf.Clamp01(velo/fadeSpeed);	
 		float maxValue = Mathf.Max(velo, float.Epsilon);
 		float resultVelocity = (locVelo.z - angularVelocity*tireRadius);
-		float rightFilter = -resultVelocity/maxValue;
-		return rightFilter * clampSpeed;
+		float slip = -resultVelocity/maxValue;
+		return slip * clampSpeed;
 	}
 
 	/// <summary>
@@ -561,8 +561,8 @@ public class IRDSWheel : MonoBehaviour {
 		// is never negative. The heading flips with the sign of angularVelocity, so reversing is
 		// measured against the rear. It fades in with the square of speed/6 m/s, so at 3 m/s the
 		// angle is quartered.
-		float topSpeed = 6f;
-		float clampSpeed = Mathf.Clamp01( wheelVelo.magnitude/topSpeed );
+		float fadeSpeed = 6f;
+		float clampSpeed = Mathf.Clamp01( wheelVelo.magnitude/fadeSpeed );
 
 		Vector3 tempNormalF = turnRot * (Vector3.forward * Mathf.Sign(angularVelocity));
 		float dotProduct = Vector3.Dot(tempNormalF, locVelo); 
@@ -704,13 +704,13 @@ public class IRDSWheel : MonoBehaviour {
 	Vector3 CombinedForce(float Fz, float slip, float slipAngle){
 		float normSlip = slip/maxSlipBase; // slip relative to the peak slip ratio
 		float normAngle = slipAngle/maxAngleBase; // slip relative to the peak slip angle
-		float benchMark = Mathf.Sqrt(normSlip*normSlip + normAngle*normAngle);
+		float combinedSlip = Mathf.Sqrt(normSlip*normSlip + normAngle*normAngle);
 		
 		// The negated comparison also catches NaN, and zero length would divide by zero below.
-		if(!(benchMark > float.Epsilon))
+		if(!(combinedSlip > float.Epsilon))
 			return Vector3.zero;
 
-		Vector2 tireForces = new Vector2(normAngle/benchMark *CalcLateralForceUnit(Fz, benchMark), normSlip/benchMark * CalcLongitudinalForceUnit(Fz, benchMark) );
+		Vector2 tireForces = new Vector2(normAngle/combinedSlip *CalcLateralForceUnit(Fz, combinedSlip), normSlip/combinedSlip * CalcLongitudinalForceUnit(Fz, combinedSlip) );
 		Vector3 direction = -patchVelo.normalized; 
 
 		Vector3 ns = new Vector3(Mathf.Abs(tireForces.x) * Mathf.Sign(direction.x), 0, Mathf.Abs(tireForces.y)* Mathf.Sign(direction.z));
@@ -752,18 +752,18 @@ public class IRDSWheel : MonoBehaviour {
 		inertia = Mathf.Clamp(inertia, 2.2f, float.MaxValue);
 		
 		if(cCoefficients.Length    < 18)  {
-			GetCCoefficientsDefault();
+			SetDefaultCCoefficients();
 		}
 		
 		// An extra child acts as the camber rotator. The tyre model is moved under it, so
 		// tireModel must be assigned.
-		identity = new GameObject().transform;
-		identity.parent = transform;
-		identity.localScale = Vector3.one;
-		identity.localPosition = Vector3.zero;
-		identity.localEulerAngles = Vector3.zero;
+		camberTransform = new GameObject().transform;
+		camberTransform.parent = transform;
+		camberTransform.localScale = Vector3.one;
+		camberTransform.localPosition = Vector3.zero;
+		camberTransform.localEulerAngles = Vector3.zero;
 		
-		tireModel.transform.parent = identity;
+		tireModel.transform.parent = camberTransform;
 		
 		// Unworn references are taken before Start lowers index 2 for the cold tyre.
 		originalB2 = fCoefficients[2];
@@ -780,7 +780,7 @@ public class IRDSWheel : MonoBehaviour {
 			parentRigidBody = parent.rigidbody;
 		}
 
-		Input = parent.GetComponent<IRDSCarControllInput>();
+		carController = parent.GetComponent<IRDSCarControllInput>();
 		
 		// Without a COM transform the height is taken from the car's own origin.
 		IRDSCarControllInput carInput = transform.parent.GetComponent<IRDSCarControllInput>();
@@ -873,7 +873,7 @@ public class IRDSWheel : MonoBehaviour {
 	/// <summary>
 	/// linear velo, slip values.
 	/// </summary>
-	Vector3 RoadForce( Vector3 pos1 ){
+	Vector3 RoadForce( Vector3 position ){
 
 		// engineFrictionTorque adds to the wheel inertia here.
 		float J = inertia + engineFrictionTorque;
@@ -928,11 +928,11 @@ public class IRDSWheel : MonoBehaviour {
 		}
 
 		// Steered angle in degrees: the normalized steering times the lock limit.
-		float STMA = maxSteeringAngle*steeringAngle;
-		turnRot = Quaternion.Euler (0f,STMA,0f);
+		float steerDegrees = maxSteeringAngle*steeringAngle;
+		turnRot = Quaternion.Euler (0f,steerDegrees,0f);
 
 		// wheel velocity and slip
-		wheelVelo = parentRigidBody.GetPointVelocity(pos1);
+		wheelVelo = parentRigidBody.GetPointVelocity(position);
 		// Ground velocity in the wheel frame, with the vertical part removed.
 		locVelo = tireMesh.InverseTransformDirection(wheelVelo);
 		locVelo = new Vector3( locVelo.x, 0f, locVelo.z );
@@ -979,7 +979,7 @@ public class IRDSWheel : MonoBehaviour {
 		// current velocity
 		slipVelo = patchVelo.magnitude;
 		
-		tempSteeringAngle = STMA;
+		tempSteeringAngle = steerDegrees;
 		return roadForceIn;
 	}
 
@@ -988,25 +988,25 @@ public class IRDSWheel : MonoBehaviour {
 	/// </summary>
 	void FixedUpdate ()
 	{
-		Vector3 pos1 = transform.position;
+		Vector3 position = transform.position;
 
 		normalF = transform.up;
 
-		Vector3 hitPos2 = Vector3.zero;
+		Vector3 hitPoint = Vector3.zero;
 		
 		bool hit = wheelCol.GetGroundHit( out wheelHit );
 		if(hit){
-			hitPos2 = wheelHit.point;
+			hitPoint = wheelHit.point;
 			tireNormal = wheelHit.normal;
-			float tempWetFactor = wearFactor;
+			float lastWearFactor = wearFactor;
 			
 			// Example: radius 0.34, travel 0.2 and a hit 0.44 below the centre give 1 - 0.1/0.2 =
 			// 0.5. Hits 0.54 or more below give 0.
-			wearFactor = 1f - ( ( Vector3.Dot(pos1 - wheelHit.point, transform.up ) - tireRadius ) / suspensionTravel);
+			wearFactor = 1f - ( ( Vector3.Dot(position - wheelHit.point, transform.up ) - tireRadius ) / suspensionTravel);
 			if(wearFactor < 0) wearFactor = 0;
 
 			// Change in compression per second, positive while the suspension extends.
-			compresionRatio = ( (tempWetFactor-wearFactor)/Time.deltaTime );
+			compresionRatio = ( (lastWearFactor-wearFactor)/Time.deltaTime );
 			
 			suspensionForce = SuspensionForce();
 			// The collider's contact force is the tyre load. Peak slips must be looked up for this
@@ -1015,10 +1015,10 @@ public class IRDSWheel : MonoBehaviour {
 			
 			UpdateMaxSlips();
 			
-			force = RoadForce( pos1 );
+			force = RoadForce( position );
 			Debug.DrawRay(tireMesh.position, patchVelo.normalized, Color.yellow);
-			Debug.DrawRay(new Vector3( tireMesh.position.x, hitPos2.y, tireMesh.position.z ), tireMesh.right * force.x/1000, Color.white);
-			Debug.DrawRay(new Vector3( tireMesh.position.x, hitPos2.y, tireMesh.position.z ), tireMesh.forward * force.z/1000, Color.blue);
+			Debug.DrawRay(new Vector3( tireMesh.position.x, hitPoint.y, tireMesh.position.z ), tireMesh.right * force.x/1000, Color.white);
+			Debug.DrawRay(new Vector3( tireMesh.position.x, hitPoint.y, tireMesh.position.z ), tireMesh.forward * force.z/1000, Color.blue);
 			Debug.DrawLine(tireMesh.position, tireMesh.position + Vector3.up * tireSupportedWeightN/1000 , Color.red);
 			Debug.DrawLine(tireMesh.position, tireMesh.position + wheelVelo, Color.grey);
 			
@@ -1030,9 +1030,9 @@ public class IRDSWheel : MonoBehaviour {
 			// moment compensation
 			float torqM = (force.x*torqueDist);
 			float torqF = (force.x*(torqueDist+tireRadius));
-			float temps = torqF-torqM;
+			float compensationTorque = torqF-torqM;
 			
-			parentRigidBody.AddTorque(tireMesh.forward*temps);
+			parentRigidBody.AddTorque(tireMesh.forward*compensationTorque);
 
 		
 			parentRigidBody.AddForceAtPosition(suspensionForce, tireMesh.position);
@@ -1072,8 +1072,8 @@ public class IRDSWheel : MonoBehaviour {
 	// static friction
 			
 			// Static friction applies only when body speed is at most sqrt(8) ≈ 2.83 m/s.
-			float vv = parentRigidBody.velocity.sqrMagnitude;
-			if(vv <= 8){
+			float sqrSpeed = parentRigidBody.velocity.sqrMagnitude;
+			if(sqrSpeed <= 8){
 				/// static friction cylindr
 				Vector3 axisCF = Vector3.Cross(tireMesh.forward, tireNormal);
 				
@@ -1097,18 +1097,18 @@ public class IRDSWheel : MonoBehaviour {
 				
 				// Sideways holding force: friction coefficient × sin(tilt) × wheel weight, along
 				// the in-plane sideways direction of the steered wheel.
-				Vector3 norFFce = (staticFrictionCoefficient * Mathf.Sin(angleCF) * massBasedFF * -velInnerCF * Mathf.Sign(currentVelocityCF)) * factorCF;
+				Vector3 forceCF = (staticFrictionCoefficient * Mathf.Sin(angleCF) * massBasedFF * -velInnerCF * Mathf.Sign(currentVelocityCF)) * factorCF;
 				
 				// float.MinValue is the most negative float, so this check only rules out NaN.
 				if(factorCF > float.MinValue){
-				parentRigidBody.AddForceAtPosition( norFFce, hitPos2 );
+				parentRigidBody.AddForceAtPosition( forceCF, hitPoint );
 				}
 				
-				Debug.DrawRay(tireMesh.position, norFFce/1000, Color.blue);
+				Debug.DrawRay(tireMesh.position, forceCF/1000, Color.blue);
 				
 			// Below sqrt(3) ≈ 1.73 m/s, with a brake held and no drive, a second force holds the
 			// car along the wheel's heading.
-			if(vv < 3 && (HandBrakeK != 0 || BrakeK != 0) && totalTorque == 0){
+			if(sqrSpeed < 3 && (HandBrakeK != 0 || BrakeK != 0) && totalTorque == 0){
 			/// hard stop cylind
 				Vector3 axisFR = Vector3.Cross(tireMesh.right, tireNormal);
 				float magFR = Vector3.Dot(axisFR, Vector3.up);
@@ -1126,11 +1126,11 @@ public class IRDSWheel : MonoBehaviour {
 				
 				float massBasedFR = parentRigidBody.mass * -massInWheelFraction * Physics.gravity.y;
 				
-				Vector3 norFRce = (staticFrictionCoefficient * Mathf.Sin(angleFR) * massBasedFR * -velInnerFR * Mathf.Sign(currentVelocityFR)) * factorFR;
+				Vector3 forceFR = (staticFrictionCoefficient * Mathf.Sin(angleFR) * massBasedFR * -velInnerFR * Mathf.Sign(currentVelocityFR)) * factorFR;
 				if(factorFR > float.MinValue){
-				parentRigidBody.AddForceAtPosition( norFRce, hitPos2 );
+				parentRigidBody.AddForceAtPosition( forceFR, hitPoint );
 				}
-				Debug.DrawRay( tireMesh.position, norFRce.normalized, Color.green);
+				Debug.DrawRay( tireMesh.position, forceFR.normalized, Color.green);
 			}
 			
 			}
@@ -1170,12 +1170,12 @@ public class IRDSWheel : MonoBehaviour {
 		// zero when the normalized slip ratio × (1 - absSlipLimit) exceeds 1. Example: absSlipLimit
 		// 0.5 and slip at 2.5 times the peak give 1.25, so the brake is cut. An absSlipLimit of 0
 		// disables this.
-		Input.absTriggered = false;
-		if(Input.absSlipLimit == 0 || !Input.absEnable || brake == 0){
+		carController.absTriggered = false;
+		if(carController.absSlipLimit == 0 || !carController.absEnable || brake == 0){
 			return brake;
 		} else {
-			if( Mathf.Abs(slipRatio/maxSlipBase) * (1-Input.absSlipLimit) > 1 && Input.GetCarSpeed() > 6 && brake > 0 ){
-				Input.absTriggered = true;
+			if( Mathf.Abs(slipRatio/maxSlipBase) * (1-carController.absSlipLimit) > 1 && carController.GetCarSpeed() > 6 && brake > 0 ){
+				carController.absTriggered = true;
 				return 0;
 			}
 		}
@@ -1227,14 +1227,14 @@ public class IRDSWheel : MonoBehaviour {
 	/// = 0.772, against 0.785.
 	/// </summary>
 	float PseudoAtan(float x){
-		float theFabs = Mathf.Abs(x);
-		return x * ( 1 + 1.1f*theFabs ) / ( 1 + 2 * ( 1.6f*theFabs + 1.1f*x*x )  / Mathf.PI );
+		float absX = Mathf.Abs(x);
+		return x * ( 1 + 1.1f*absX ) / ( 1 + 2 * ( 1.6f*absX + 1.1f*x*x )  / Mathf.PI );
 	}
 
 	/// <summary>
 	/// default self aligning moment coefficients.
 	/// </summary>
-	void GetCCoefficientsDefault() {
+	void SetDefaultCCoefficients() {
 		System.Array.Resize(ref cCoefficients, 18);
 		cCoefficients[0]      = 2.2f;
 		cCoefficients[1]      = -3.9f;
@@ -1266,25 +1266,25 @@ public class IRDSWheel : MonoBehaviour {
 		// need a peak.
 		float tempMax = 0;
 		Vector2 tempSlip = Vector2.zero;
-		float filter = 0.001f;
+		float step = 0.001f;
 		
 		//tempSlip. first is lateral, second is longitudinal.
-		for (float i = 0.001f; true ; i+=filter) {
+		for (float i = 0.001f; true ; i+=step) {
 			float temp = CalcLateralForce(Fz, i, camberAngle);
 			if (tempMax < temp) tempMax = temp;
 			else if (tempMax > 0) {
-				tempSlip.x = i-filter;
+				tempSlip.x = i-step;
 				break;
 			}
 		}
 		
 		tempMax = 0;
 		
-		for (float i = 0.001f; true; i+=filter) {
+		for (float i = 0.001f; true; i+=step) {
 			float temp = CalcLongitudinalForce (Fz, i);
 			if (tempMax < temp) tempMax = temp;
 			else {
-				tempSlip.y = i-filter;
+				tempSlip.y = i-step;
 				break;
 			}
 		}
