@@ -255,8 +255,8 @@ public class IRDSCarDamage : MonoBehaviour
             if (repair)
             {
                 bool dent = false;
-                bool collider = false;
-                bool transform = false;
+                bool colliderDent = false;
+                bool transformDent = false;
                 for (int i = 0; i < meshFilters.Length; i++)
                 {
                     bool repaired = onMeshRepair(meshFilters[i].mesh, meshFilters[i].transform, originalMeshes[i].vertices);
@@ -271,19 +271,19 @@ public class IRDSCarDamage : MonoBehaviour
                     // A fresh mesh is built and assigned back, because changing the vertices of
                     // the current sharedMesh in place does not update the collider's physics
                     // shape.
-                    Mesh boxMesh = new Mesh();
-                    boxMesh.vertices = colliders[i].sharedMesh.vertices;
-                    boxMesh.triangles = colliders[i].sharedMesh.triangles;
+                    Mesh colliderMesh = new Mesh();
+                    colliderMesh.vertices = colliders[i].sharedMesh.vertices;
+                    colliderMesh.triangles = colliders[i].sharedMesh.triangles;
 
-                    bool repaired = onMeshRepair(boxMesh, colliders[i].transform, originalColliderMeshes[i].vertices);
+                    bool repaired = onMeshRepair(colliderMesh, colliders[i].transform, originalColliderMeshes[i].vertices);
                     if (repaired)
                     {
-                        collider = true;
+                        colliderDent = true;
                     }
                     // Each replaced mesh was built here and is destroyed; the original asset stays.
                     if (colliders[i].sharedMesh != originalColliderMeshes[i].mesh)
                         Destroy(colliders[i].sharedMesh);
-                    colliders[i].sharedMesh = boxMesh;
+                    colliders[i].sharedMesh = colliderMesh;
                 }
 
                 for (int i = 0; i < transforms.Length; i++)
@@ -291,13 +291,13 @@ public class IRDSCarDamage : MonoBehaviour
                     bool repaired = onTransformRepair(transforms[i], originalPositions[i], originalAngles[i]);
                     if (repaired)
                     {
-                        transform = true;
+                        transformDent = true;
                     }
                 }
 
                 // Repair stops only once every mesh, collider and transform is within repairDelta
                 // of its original.
-                if (!dent && !collider && !transform)
+                if (!dent && !colliderDent && !transformDent)
                 {
                     repair = false;
                 }
@@ -328,8 +328,8 @@ public class IRDSCarDamage : MonoBehaviour
                     // head-on; above 0.5 with a squared speed over 3 (about 1.7 m/s) the contact
                     // counts as a scrape.
                     float normalForce = 1 - Mathf.Abs(Vector3.Dot(combinedVelocity.normalized, contact.normal));
-                    float forceMagn = combinedVelocity.sqrMagnitude;
-                    if (Mathf.Abs(normalForce) > 0.5f && forceMagn > 3f)
+                    float sqrSpeed = combinedVelocity.sqrMagnitude;
+                    if (Mathf.Abs(normalForce) > 0.5f && sqrSpeed > 3f)
                     {
                         soundController.scratchVolume += 0.11f;
                         // Spark bursts are throttled to one every sparksTime seconds for the whole
@@ -343,12 +343,12 @@ public class IRDSCarDamage : MonoBehaviour
                             // Size and lifetime grow with squared speed: at 100 (10 m/s) with the
                             // default factor of 5000 the size is 0.02, under the cap maxMaxSize of
                             // 0.1.
-                            sparks.particleEmitter.maxSize = Mathf.Clamp(forceMagn / maxParticleSizeFactor, 0.001f, maxMaxSize);
-                            sparks.particleEmitter.maxEnergy = Mathf.Clamp(forceMagn / maxParticleEnergyFactor, 0.001f, maxMaxEnergy);
+                            sparks.particleEmitter.maxSize = Mathf.Clamp(sqrSpeed / maxParticleSizeFactor, 0.001f, maxMaxSize);
+                            sparks.particleEmitter.maxEnergy = Mathf.Clamp(sqrSpeed / maxParticleEnergyFactor, 0.001f, maxMaxEnergy);
                             // Spread is widest sideways when the contact normal is not along the
                             // car's right axis and widest upward when it is not along its up axis;
                             // forward spread grows with speed and is capped at 10.
-                            sparks.particleEmitter.rndVelocity = new Vector3((1 - Mathf.Abs(Vector3.Dot(myTransform.right, contact.normal))) * 3, (1 - Mathf.Abs(Vector3.Dot(myTransform.up, contact.normal))) * 5, Mathf.Clamp(forceMagn / 1000, 0.001f, 10));
+                            sparks.particleEmitter.rndVelocity = new Vector3((1 - Mathf.Abs(Vector3.Dot(myTransform.right, contact.normal))) * 3, (1 - Mathf.Abs(Vector3.Dot(myTransform.up, contact.normal))) * 5, Mathf.Clamp(sqrSpeed / 1000, 0.001f, 10));
                             sparks.particleEmitter.emit = true;
                             lastSparksTime = Time.time;
                         }
@@ -417,15 +417,15 @@ public class IRDSCarDamage : MonoBehaviour
 
                     for (int i = 0; i < colliders.Length; i++)
                     {
-                        Mesh boxMesh = new Mesh();
-                        boxMesh.vertices = colliders[i].sharedMesh.vertices;
-                        boxMesh.triangles = colliders[i].sharedMesh.triangles;
+                        Mesh colliderMesh = new Mesh();
+                        colliderMesh.vertices = colliders[i].sharedMesh.vertices;
+                        colliderMesh.triangles = colliders[i].sharedMesh.triangles;
 
-                        OnMeshForce(boxMesh, colliders[i].transform, massCenter, collisionForce, originalColliderMeshes[i].vertices);
+                        OnMeshForce(colliderMesh, colliders[i].transform, massCenter, collisionForce, originalColliderMeshes[i].vertices);
 
                         if (colliders[i].sharedMesh != originalColliderMeshes[i].mesh)
                             Destroy(colliders[i].sharedMesh);
-                        colliders[i].sharedMesh = boxMesh;
+                        colliders[i].sharedMesh = colliderMesh;
                     }
 
                     for (int i = 0; i < transforms.Length; i++)
@@ -472,28 +472,28 @@ public class IRDSCarDamage : MonoBehaviour
     /// linearly: at half the range a vertex moves by half the local force. A random offset shared
     /// by all vertices in this call adds noise.
     /// </summary>
-    public void OnMeshForce(Mesh Meshes, Transform thisTransform, Vector3 originPos, Vector3 force, Vector3[] orgMesh)
+    public void OnMeshForce(Mesh mesh, Transform thisTransform, Vector3 originPos, Vector3 force, Vector3[] originalVertices)
     {
         Vector3[] vertices;
         Matrix4x4 thisWorldToLocalMatrix;
         Vector3 localOriginPos;
         Vector3 localForce;
         Vector3 offsetVector;
-        vertices = Meshes.vertices;
+        vertices = mesh.vertices;
         thisWorldToLocalMatrix = thisTransform.worldToLocalMatrix;
         localOriginPos = thisWorldToLocalMatrix.MultiplyPoint3x4(originPos);
         localForce = thisTransform.InverseTransformDirection(force);
         offsetVector = Random.onUnitSphere * maxNoiseDeform;
         for (int i = 0; i < vertices.Length; i++)
         {
-            float qdistance;
-            qdistance = (localOriginPos - vertices[i]).sqrMagnitude;
-            if (qdistance < demolutionRange * demolutionRange)
+            float sqrDistance;
+            sqrDistance = (localOriginPos - vertices[i]).sqrMagnitude;
+            if (sqrDistance < demolutionRange * demolutionRange)
             {
                 // Distances are in the mesh's local space, so a scaled child transform changes the
                 // effective range.
-                vertices[i] += localForce * (demolutionRange - Mathf.Sqrt(qdistance)) / demolutionRange + offsetVector;
-                Vector3 displacement = vertices[i] - orgMesh[i];
+                vertices[i] += localForce * (demolutionRange - Mathf.Sqrt(sqrDistance)) / demolutionRange + offsetVector;
+                Vector3 displacement = vertices[i] - originalVertices[i];
                 // A maxMoveDelta of 0 or less removes the limit on how far vertices may drift from
                 // the original.
                 if (maxMoveDelta > 0)
@@ -502,13 +502,13 @@ public class IRDSCarDamage : MonoBehaviour
                     {
                         // The offset is added after the clamp, so a vertex may sit up to
                         // maxNoiseDeform beyond maxMoveDelta.
-                        vertices[i] = orgMesh[i] + displacement.normalized * maxMoveDelta + offsetVector;
+                        vertices[i] = originalVertices[i] + displacement.normalized * maxMoveDelta + offsetVector;
                     }
                 }
             }
         }
-        Meshes.vertices = vertices;
-        Meshes.RecalculateBounds();
+        mesh.vertices = vertices;
+        mesh.RecalculateBounds();
     }
 
     float UsedMass(Collision collision)
@@ -520,7 +520,7 @@ public class IRDSCarDamage : MonoBehaviour
     /// Moves and rotates a part for each contact within demolutionRange of its pivot; several close
     /// contacts add up in one call.
     /// </summary>
-    public void OnTransformForce(Transform thisTransform, ContactPoint[] originPos, Vector3 force, Vector3 orgTransformPosition, Vector3 orgTransformAngle)
+    public void OnTransformForce(Transform thisTransform, ContactPoint[] contacts, Vector3 force, Vector3 orgTransformPosition, Vector3 orgTransformAngle)
     {
         bool forceApply = false;
         if (!forceApply)
@@ -529,10 +529,10 @@ public class IRDSCarDamage : MonoBehaviour
             Vector3 localOriginPos;
             Vector3 transformPosition;
             Vector3 transformAngle;
-            Vector3 posisionDisplacement;
+            Vector3 positionDisplacement;
             Vector3 angleDisplacement;
             localForce = thisTransform.InverseTransformDirection(force);
-            foreach (ContactPoint contact in originPos)
+            foreach (ContactPoint contact in contacts)
             {
                 if (contact.thisCollider.GetType() != typeof(WheelCollider))
                 {
@@ -547,10 +547,10 @@ public class IRDSCarDamage : MonoBehaviour
                         float transformY = Mathf.Clamp(thisTransform.localPosition.y, -carHeight / 2, carHeight / 2);
                         float transformZ = Mathf.Clamp(thisTransform.localPosition.z, -carLength / 2, carLength / 2);
                         thisTransform.localPosition = new Vector3(transformX, transformY, transformZ);
-                        posisionDisplacement = thisTransform.localPosition - orgTransformPosition;
-                        if (posisionDisplacement.magnitude > maxMoveDelta)
+                        positionDisplacement = thisTransform.localPosition - orgTransformPosition;
+                        if (positionDisplacement.magnitude > maxMoveDelta)
                         {
-                            thisTransform.localPosition = orgTransformPosition + posisionDisplacement.normalized * maxMoveDelta;
+                            thisTransform.localPosition = orgTransformPosition + positionDisplacement.normalized * maxMoveDelta;
                         }
 
                         transformAngle = thisTransform.localEulerAngles;
@@ -580,25 +580,25 @@ public class IRDSCarDamage : MonoBehaviour
     /// Moves each vertex a fraction repairDelta toward the original and returns true while any
     /// vertex is still farther than repairDelta away. Closer vertices snap exactly to the original.
     /// </summary>
-    public bool onMeshRepair(Mesh Meshes, Transform thisTransform, Vector3[] orgMesh)
+    public bool onMeshRepair(Mesh mesh, Transform thisTransform, Vector3[] originalVertices)
     {
         bool repaired = false;
         Vector3[] vertices;
-        vertices = Meshes.vertices;
+        vertices = mesh.vertices;
         for (int i = 0; i < vertices.Length; i++)
         {
-            vertices[i] = Vector3.Slerp(vertices[i], orgMesh[i], repairDelta);
-            if ((vertices[i] - orgMesh[i]).magnitude > repairDelta)
+            vertices[i] = Vector3.Slerp(vertices[i], originalVertices[i], repairDelta);
+            if ((vertices[i] - originalVertices[i]).magnitude > repairDelta)
             {
                 repaired = true;
             }
             else
             {
-                vertices[i] = orgMesh[i];
+                vertices[i] = originalVertices[i];
             }
         }
-        Meshes.vertices = vertices;
-        Meshes.RecalculateBounds();
+        mesh.vertices = vertices;
+        mesh.RecalculateBounds();
         return repaired;
     }
 
@@ -649,10 +649,10 @@ public class IRDSCarDamage : MonoBehaviour
     /// </summary>
     void carSize()
     {
-        Quaternion localRotation;
+        Quaternion rotation;
         Bounds meshSize;
 
-        localRotation = myTransform.rotation;
+        rotation = myTransform.rotation;
         myTransform.rotation = Quaternion.identity;
         // Bounds start from a zero-size box at the car's position, so the pivot always lies inside
         // the measured size.
@@ -671,7 +671,7 @@ public class IRDSCarDamage : MonoBehaviour
         carLength = meshSize.size.z;
         carWidth = meshSize.size.x;
         carHeight = meshSize.size.y;
-        myTransform.rotation = localRotation;
+        myTransform.rotation = rotation;
     }
 
     private class MeshVertices

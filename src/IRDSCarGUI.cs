@@ -132,12 +132,12 @@ public class IRDSCarGUI : MonoBehaviour {
 
 	// Use this for initialization
 	public void Start () {
-		// resetHUD must run before SaveOrignialSettings so the saved screen width and height
+		// resetHUD must run before SaveOriginalSettings so the saved screen width and height
 		// values are the ones just computed, not zero.
 		resetHUD ();
 		// The snapshot taken here is the fallback layout used for any car without its own HUD
 		// settings.
-		SaveOrignialSettings ();
+		SaveOriginalSettings ();
 		
 	}
 
@@ -860,7 +860,7 @@ public class IRDSCarGUI : MonoBehaviour {
 	/// Copies the current inspector layout into originalHUDSettings. It must run after resetHUD so
 	/// the derived screen sizes are filled in.
 	/// </summary>
-	void SaveOrignialSettings(){
+	void SaveOriginalSettings(){
 		originalHUDSettings.gearOffSetX = gearOffSetX;
 		originalHUDSettings.gearOffSetY = gearOffSetY;
 		originalHUDSettings.GearfontSize = fontSize;

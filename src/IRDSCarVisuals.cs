@@ -32,7 +32,7 @@ public class IRDSCarVisuals : MonoBehaviour {
     private Camera cam;
     private ParticleSystem[] backFireSystems;
     private LensFlare[] lensflares;
-    private LensFlare[] lensflareBSBrakeLights;
+    private LensFlare[] brakeLightFlares;
     private IRDSCarControllInput iRDSCarControll;
     private IRDSDrivetrain drivetrain;
 
@@ -43,14 +43,14 @@ public class IRDSCarVisuals : MonoBehaviour {
     public float BRFMag = 0.275f;
     public float BRRMag = 0.275f;
 
-    private int[] ChangeWheelEmission;
+    private int[] lastSkidMarkIndex;
     private Vector3[] lastDeltaPos;
     private Vector3[] lastGrassPos;
     private Vector3[] lastPowderPos;
     private float[] lastSkidTime;
     private float[] lastGrassTime;
     private float[] lastSmokeTime;
-    private IRDSSkidmarks irdsSkidsmarks;
+    private IRDSSkidmarks skidmarks;
     private int[] brakeLightIndex;
     private IRDSSoundController soundController;
     private float backFireTime = 0.0f;
@@ -61,7 +61,7 @@ public class IRDSCarVisuals : MonoBehaviour {
     /// <summary>
     /// Resized in Start to the wheel count; four only covers the time before Start runs.
     /// </summary>
-    float [] offsetMultipler = new float[4];
+    float [] offsetMultiplier = new float[4];
 	void Start (){
 
         cam = Camera.mainCamera;
@@ -118,11 +118,11 @@ public class IRDSCarVisuals : MonoBehaviour {
         // Every per-wheel array is sized to the controller's wheel list. The same list is walked
         // in tireModelVisuals, so the indexes line up only while that list keeps the same length
         // and order.
-        offsetMultipler = new float[iRDSCarControll.iRDSWheels.Length];
+        offsetMultiplier = new float[iRDSCarControll.iRDSWheels.Length];
         soundController = GetComponent<IRDSSoundController>();
         drivetrain = GetComponent<IRDSDrivetrain>();
-        irdsSkidsmarks = (IRDSSkidmarks)FindObjectOfType(typeof(IRDSSkidmarks));
-        ChangeWheelEmission = new int[iRDSCarControll.iRDSWheels.Length];
+        skidmarks = (IRDSSkidmarks)FindObjectOfType(typeof(IRDSSkidmarks));
+        lastSkidMarkIndex = new int[iRDSCarControll.iRDSWheels.Length];
         lastDeltaPos = new Vector3[iRDSCarControll.iRDSWheels.Length];
         lastGrassPos = new Vector3[iRDSCarControll.iRDSWheels.Length];
         lastPowderPos = new Vector3[iRDSCarControll.iRDSWheels.Length];
@@ -133,7 +133,7 @@ public class IRDSCarVisuals : MonoBehaviour {
 
         for (int i = 0; i < iRDSCarControll.iRDSWheels.Length; i++)
         {
-            ChangeWheelEmission[i] = -1;
+            lastSkidMarkIndex[i] = -1;
             lastDeltaPos[i] = Vector3.zero;
             lastGrassPos[i] = Vector3.zero;
             lastPowderPos[i] = Vector3.zero;
@@ -142,14 +142,14 @@ public class IRDSCarVisuals : MonoBehaviour {
             lastSmokeTime[i] = 0; 
         }
         // Must run before the first Update, because brakeLight reads both brakeLightIndex and
-        // lensflareBSBrakeLights.
+        // brakeLightFlares.
         brakeLightIndex = getBrakeLights();
         index = 0;
-        foreach (IRDSWheel iRDSWheels in iRDSCarControll.GetIRDSWheels())
+        foreach (IRDSWheel wheel in iRDSCarControll.GetIRDSWheels())
         {
             // Sideways offset for a wheel's marks and dust: +offsetLimit for FR, -offsetLimit for
             // FL, -rearOffsetLimit for RL. Any other tag, RR included, gets +rearOffsetLimit.
-            offsetMultipler[index] = iRDSWheels.wheelPosition == "FR" ? offsetLimit : iRDSWheels.wheelPosition == "FL" ? offsetLimit *-1  : iRDSWheels.wheelPosition == "RL" ? rearOffsetLimit*-1: rearOffsetLimit;
+            offsetMultiplier[index] = wheel.wheelPosition == "FR" ? offsetLimit : wheel.wheelPosition == "FL" ? offsetLimit *-1  : wheel.wheelPosition == "RL" ? rearOffsetLimit*-1: rearOffsetLimit;
             index++;
         }
 	}
@@ -235,9 +235,9 @@ public class IRDSCarVisuals : MonoBehaviour {
                     }
                     cont++;
                 }
-                if (lensflareBSBrakeLights.Length > 0)
+                if (brakeLightFlares.Length > 0)
                 {
-                    foreach (LensFlare brakeLight in lensflareBSBrakeLights)
+                    foreach (LensFlare brakeLight in brakeLightFlares)
                     {
                         if (!brakeLight.enabled)
                         {
@@ -260,9 +260,9 @@ public class IRDSCarVisuals : MonoBehaviour {
                     }
                     cont++;
                 }
-                if (lensflareBSBrakeLights.Length > 0)
+                if (brakeLightFlares.Length > 0)
                 {
-                    foreach (LensFlare brakeLight in lensflareBSBrakeLights)
+                    foreach (LensFlare brakeLight in brakeLightFlares)
                     {
                         if (brakeLight.enabled)
                         {
@@ -282,16 +282,16 @@ public class IRDSCarVisuals : MonoBehaviour {
         iRDSCarControll.grassSound = false;
         iRDSCarControll.gravelSound = false;
      
-        foreach (IRDSWheel iRDSWheels in iRDSCarControll.GetIRDSWheels())
+        foreach (IRDSWheel wheel in iRDSCarControll.GetIRDSWheels())
         {
-            if(irdsSkidsmarks)
+            if(skidmarks)
             {
-                float SkidTime = Time.time - lastSkidTime[cont];
+                float skidTime = Time.time - lastSkidTime[cont];
                 // Offsets the mark forward by the wheel's motion times the time since its last
                 // mark, so the mark lands where the wheel is now; a strip's first mark takes one
                 // step, as the time since the last slide would put it far ahead of the tyre.
-                Vector3 posGhost = iRDSWheels.wheelVelo * (ChangeWheelEmission[cont] < 0 ? Time.fixedDeltaTime : SkidTime);
-                WheelHit wheelHit = iRDSWheels.GetHit();
+                Vector3 markLead = wheel.wheelVelo * (lastSkidMarkIndex[cont] < 0 ? Time.fixedDeltaTime : skidTime);
+                WheelHit wheelHit = wheel.GetHit();
                 Collider coll = wheelHit.collider;
                 if (coll && coll.material)
                 {
@@ -300,33 +300,33 @@ public class IRDSCarVisuals : MonoBehaviour {
                     if (coll.material.dynamicFriction == 1)
                     {
                        
-                        float slip = Mathf.Abs(iRDSWheels.slipRatio / iRDSWheels.maxSlipBase);
+                        float slip = Mathf.Abs(wheel.slipRatio / wheel.maxSlipBase);
                         // Smoke comes from wheel speed. With the default threshold of 0.5,
                         // anything under about 7.15 gives no effects. At a speed of 20 the value
                         // is 1.4 - 0.5 = 0.9.
-                        float smoke = (Mathf.Abs(iRDSWheels.slipVelo) * 0.07f) - skidEffectsThreshold;
+                        float smoke = (Mathf.Abs(wheel.slipVelo) * 0.07f) - skidEffectsThreshold;
                         if (smoke > 0)
                         {
-                            float offset = iRDSWheels.wheelPosition == "FR" | iRDSWheels.wheelPosition == "FL" ? BRFMag : BRRMag;
+                            float offset = wheel.wheelPosition == "FR" | wheel.wheelPosition == "FL" ? BRFMag : BRRMag;
                             // Limits marks to about one per physics step for each wheel.
-                            if (SkidTime > Time.fixedDeltaTime)
+                            if (skidTime > Time.fixedDeltaTime)
                             {
                                 // Clamped to at least 0.35, so a wheel sliding sideways still
                                 // leaves a mark at 35% of full width.
-                                float prInvDir = Mathf.Clamp(Mathf.Abs(Vector3.Dot(iRDSWheels.wheelVelo.normalized, iRDSWheels.GetIRDSWheelTransform().forward)), 0.35f, 1.0f);
-                                ChangeWheelEmission[cont] = irdsSkidsmarks.AddSkidMark(iRDSWheels.GetHit().point + posGhost + iRDSWheels.transform.right*offsetMultipler[cont], iRDSWheels.GetHit().normal, smoke - skidMarkThreshold, ChangeWheelEmission[cont], offset*prInvDir);
+                                float alignment = Mathf.Clamp(Mathf.Abs(Vector3.Dot(wheel.wheelVelo.normalized, wheel.GetIRDSWheelTransform().forward)), 0.35f, 1.0f);
+                                lastSkidMarkIndex[cont] = skidmarks.AddSkidMark(wheel.GetHit().point + markLead + wheel.transform.right*offsetMultiplier[cont], wheel.GetHit().normal, smoke - skidMarkThreshold, lastSkidMarkIndex[cont], offset*alignment);
                                 lastSkidTime[cont] = Time.time;
                             }
                             // The extra smoke puff at the wheel model is only added when the slip
                             // ratio is above 0.8.
                             if (slip > 0.8f)
                             {
-                                Vector3 pos1 = iRDSWheels.tireModel.transform.position - iRDSWheels.tireModel.transform.up * iRDSWheels.tireRadius + iRDSWheels.tireModel.transform.right * UnityEngine.Random.Range(-offset / 2, offset / 2);
-                                lastDeltaPos[cont] = irdsSkidsmarks.addSmoke(pos1, iRDSWheels.GetHit().normal, smoke - skidSmokeThreshold, iRDSWheels.wheelVelo, iRDSWheels, lastDeltaPos[cont], lastSmokeTime[cont], iRDSWheels.tireRadius, true);
+                                Vector3 tyreBottom = wheel.tireModel.transform.position - wheel.tireModel.transform.up * wheel.tireRadius + wheel.tireModel.transform.right * UnityEngine.Random.Range(-offset / 2, offset / 2);
+                                lastDeltaPos[cont] = skidmarks.addSmoke(tyreBottom, wheel.GetHit().normal, smoke - skidSmokeThreshold, wheel.wheelVelo, wheel, lastDeltaPos[cont], lastSmokeTime[cont], wheel.tireRadius, true);
 
                             }
-                            Vector3 pos = iRDSWheels.GetHit().point + iRDSWheels.tireModel.transform.right * UnityEngine.Random.Range(-offset / 2, offset / 2);
-                            lastDeltaPos[cont] = irdsSkidsmarks.addSmoke(pos, iRDSWheels.GetHit().normal, smoke - skidSmokeThreshold, iRDSWheels.wheelVelo, iRDSWheels, lastDeltaPos[cont], lastSmokeTime[cont], iRDSWheels.tireRadius, false);
+                            Vector3 pos = wheel.GetHit().point + wheel.tireModel.transform.right * UnityEngine.Random.Range(-offset / 2, offset / 2);
+                            lastDeltaPos[cont] = skidmarks.addSmoke(pos, wheel.GetHit().normal, smoke - skidSmokeThreshold, wheel.wheelVelo, wheel, lastDeltaPos[cont], lastSmokeTime[cont], wheel.tireRadius, false);
 
                             
                             lastSmokeTime[cont] = Time.time;
@@ -335,59 +335,59 @@ public class IRDSCarVisuals : MonoBehaviour {
                         {
                             // Resetting to -1 breaks the skid mark chain, so the next skid starts
                             // a new strip.
-                            ChangeWheelEmission[cont] = -1;
+                            lastSkidMarkIndex[cont] = -1;
                         }
                     }
-                    else if (iRDSWheels.wheelVelo.magnitude > 0.1f)
+                    else if (wheel.wheelVelo.magnitude > 0.1f)
                     {
                         if (coll)
                         {
                             // Off-track dust needs a higher speed: smoke only turns positive above
                             // a magnitude of 10.
-                            float smoke = (Mathf.Abs(iRDSWheels.wheelVelo.magnitude) * 0.07f) - 0.7f;
+                            float smoke = (Mathf.Abs(wheel.wheelVelo.magnitude) * 0.07f) - 0.7f;
                             if (coll.material.name.ToLower().Contains("grass"))
                             {
                                 iRDSCarControll.grassSound = true;
-                                lastGrassPos[cont] = irdsSkidsmarks.addGrass(iRDSWheels.GetHit().point + iRDSWheels.transform.right * offsetMultipler[cont], iRDSWheels.GetHit().normal, smoke , iRDSWheels.wheelVelo, iRDSWheels.GetIRDSWheelTransform(), lastGrassPos[cont], lastGrassTime[cont]);
+                                lastGrassPos[cont] = skidmarks.addGrass(wheel.GetHit().point + wheel.transform.right * offsetMultiplier[cont], wheel.GetHit().normal, smoke , wheel.wheelVelo, wheel.GetIRDSWheelTransform(), lastGrassPos[cont], lastGrassTime[cont]);
                             }
                             if (coll.material.name.ToLower().Contains("sand"))
                             {
                                 iRDSCarControll.gravelSound = true;
-                                lastPowderPos[cont] = irdsSkidsmarks.addPowder(iRDSWheels.GetHit().point + iRDSWheels.transform.right * offsetMultipler[cont], iRDSWheels.GetHit().normal, smoke , iRDSWheels.wheelVelo, iRDSWheels.GetIRDSWheelTransform(), lastPowderPos[cont], lastGrassTime[cont]);
+                                lastPowderPos[cont] = skidmarks.addPowder(wheel.GetHit().point + wheel.transform.right * offsetMultiplier[cont], wheel.GetHit().normal, smoke , wheel.wheelVelo, wheel.GetIRDSWheelTransform(), lastPowderPos[cont], lastGrassTime[cont]);
                             }
 
                         }
                         lastGrassTime[cont] = Time.time;
-                        ChangeWheelEmission[cont] = -1;
+                        lastSkidMarkIndex[cont] = -1;
                     }
                     else
                     {
                         // -1 marks the wheel as not moving for the next grass or powder call.
                         lastGrassTime[cont] = -1;
-                        ChangeWheelEmission[cont] = -1;
+                        lastSkidMarkIndex[cont] = -1;
                     }
                         
                 }
             }
             cont++;
              //Basic Visuals.
-            if(iRDSWheels.tireModel != null)
+            if(wheel.tireModel != null)
             {
-                bool wheelLeftTest = iRDSWheels.wheelPosition == "RL" || iRDSWheels.wheelPosition == "FL";
-                // With DamperState 1 the model sits at its rest position; lower values drop it by
-                // a share of the suspension distance.
-                iRDSWheels.tireModel.transform.localPosition = Vector3.up * ((iRDSWheels.wearFactor - 1) * iRDSWheels.suspensionTravel);
-                iRDSWheels.tireModel.transform.localEulerAngles = new Vector3(Mathf.Rad2Deg * (iRDSWheels.wheelRotation), iRDSWheels.maxSteeringAngle * iRDSWheels.steeringAngle, 0);
+                bool leftWheel = wheel.wheelPosition == "RL" || wheel.wheelPosition == "FL";
+                // With wearFactor (the compression) at 1 the model sits at its rest position; lower
+                // values drop it by a share of the suspension distance.
+                wheel.tireModel.transform.localPosition = Vector3.up * ((wheel.wearFactor - 1) * wheel.suspensionTravel);
+                wheel.tireModel.transform.localEulerAngles = new Vector3(Mathf.Rad2Deg * (wheel.wheelRotation), wheel.maxSteeringAngle * wheel.steeringAngle, 0);
                 // The camber sign is flipped on right-side wheels so both sides tilt the same way
                 // relative to the car.
-                float Cambercorrectangle = wheelLeftTest ? iRDSWheels.camberAngle:-iRDSWheels.camberAngle;
-                iRDSWheels.GetCamberTransform().localEulerAngles = new Vector3(0, 0, Cambercorrectangle);
+                float camberCorrectionAngle = leftWheel ? wheel.camberAngle:-wheel.camberAngle;
+                wheel.GetCamberTransform().localEulerAngles = new Vector3(0, 0, camberCorrectionAngle);
             }
-            if(iRDSWheels.caliperModel != null)
+            if(wheel.caliperModel != null)
             {
-                iRDSWheels.caliperModel.transform.localPosition = Vector3.up * (iRDSWheels.wearFactor - 1) * iRDSWheels.suspensionTravel;
-                float correctionangle = (iRDSWheels.maxSteeringAngle * iRDSWheels.steeringAngle);
-                iRDSWheels.caliperModel.transform.localEulerAngles = new Vector3(0 , correctionangle, 0);
+                wheel.caliperModel.transform.localPosition = Vector3.up * (wheel.wearFactor - 1) * wheel.suspensionTravel;
+                float steerAngle = (wheel.maxSteeringAngle * wheel.steeringAngle);
+                wheel.caliperModel.transform.localEulerAngles = new Vector3(0 , steerAngle, 0);
             }
         }
 
@@ -396,79 +396,78 @@ public class IRDSCarVisuals : MonoBehaviour {
     /// <summary>
     /// Returns, for each brake light model, the index of its material that uses the
     /// Car/LightsEmmissive shader. If no material matches, the entry stays 0. Also builds
-    /// lensflareBSBrakeLights.
+    /// brakeLightFlares.
     /// </summary>
     int[] getBrakeLights()
     {
-        int[] mirrorFirstCull;
+        int[] brakeMaterialIndex;
         int index = 0;
-        int index2 = 0;
-        int index3 = 0;
-        mirrorFirstCull = new int[brakeLightsModel.Length];
+        int lightIndex = 0;
+        int materialIndex = 0;
+        brakeMaterialIndex = new int[brakeLightsModel.Length];
         //it doesnt exist
         if(brakeLightsModel.Length == 0)
         {
-            return mirrorFirstCull;
+            return brakeMaterialIndex;
         }
         //it exist
         else
         {
-            LensFlare[] brakeLightsLensFlarement;
+            LensFlare[] lightFlares;
             // The second dimension is the largest flare count of any light; a light with fewer
             // leaves its last entries empty.
-            LensFlare[,] lensFlareMirrors = new LensFlare[brakeLightsModel.Length, System.Linq.Enumerable.Max(brakeLightsModel, b => b.GetComponentsInChildren<LensFlare>().Length)];
+            LensFlare[,] flaresByLight = new LensFlare[brakeLightsModel.Length, System.Linq.Enumerable.Max(brakeLightsModel, b => b.GetComponentsInChildren<LensFlare>().Length)];
             foreach (Transform brakeLight in brakeLightsModel)
             {
-                brakeLightsLensFlarement = brakeLight.GetComponentsInChildren<LensFlare>();
-                index3 = brakeLightsLensFlarement.Length;
-                foreach (LensFlare brak in brakeLightsLensFlarement)
+                lightFlares = brakeLight.GetComponentsInChildren<LensFlare>();
+                foreach (LensFlare flare in lightFlares)
                 {
-                    lensFlareMirrors[index2, index] = brak;
+                    flaresByLight[lightIndex, index] = flare;
                     index++;
                 }
                 index = 0;
-                index2++;
+                lightIndex++;
             }
-            lensflareBSBrakeLights = new LensFlare[lensFlareMirrors.Length];
+            brakeLightFlares = new LensFlare[flaresByLight.Length];
             //it sorts in order for capturing every one of lens flares ;)
-            int index4 = 0;
+            int flareCount = 0;
             for (int i = 0; i < brakeLightsModel.Length; i++)
             {
                 // Each light's flares fill its row from the start, so the copy ends at its first
                 // empty entry.
-                for (int j = 0; j < lensFlareMirrors.GetLength(1) && lensFlareMirrors[i, j]; j++)
+                for (int j = 0; j < flaresByLight.GetLength(1) && flaresByLight[i, j]; j++)
                 {
-                    lensflareBSBrakeLights[index4] = lensFlareMirrors[i, j];
+                    brakeLightFlares[flareCount] = flaresByLight[i, j];
 
-                    index4++;
+                    flareCount++;
                 }
             }
-            System.Array.Resize(ref lensflareBSBrakeLights, index4);
+            System.Array.Resize(ref brakeLightFlares, flareCount);
 
             index = 0;
-            index2 = 0;
+            lightIndex = 0;
             if (brakeLightsModel.Length > 0)
             {
                 
                 foreach (Transform brakeLight in brakeLightsModel)
                 {
                     //here is the thing that what index has the brake light in the mirror
-                    index3 = 0;
+                    materialIndex = 0;
                     if (brakeLight.GetComponent<Renderer>())
                     {
                         foreach (Material brakeMaterial in brakeLight.renderer.materials)
                         {
                             if (brakeMaterial && brakeMaterial.shader.name == "Car/LightsEmmissive" )
                             {
-                                mirrorFirstCull[index] = index3;
+                                brakeMaterialIndex[index] = materialIndex;
                             }
-                            index3++;
+                            materialIndex++;
                         }
                     }
                     index++;
                 }
             }
-            return mirrorFirstCull;
+            return brakeMaterialIndex;
         }
     }
 
@@ -495,10 +494,10 @@ public class IRDSCarVisuals : MonoBehaviour {
                     }
                     if (useBackFireLight)
                     {
-                        foreach (Light backFireLightSP in backFireLights)
+                        foreach (Light backFireLight in backFireLights)
                         {
-                            backFireLightSP.enabled = true;
-                            backFireLightSP.intensity = lightPower * 2;
+                            backFireLight.enabled = true;
+                            backFireLight.intensity = lightPower * 2;
                         }
                     }
                     soundController.BackFire();
@@ -508,15 +507,15 @@ public class IRDSCarVisuals : MonoBehaviour {
                 {
                     if (useBackFireLight)
                     {
-                        foreach (Light backFireBlips in backFireLights)
+                        foreach (Light backFireLight in backFireLights)
                         {
-                            if (backFireBlips.intensity == 0)
+                            if (backFireLight.intensity == 0)
                             {
-                                backFireBlips.intensity = lightPower * 2;
+                                backFireLight.intensity = lightPower * 2;
                             }
                             else
                             {
-                                backFireBlips.intensity = 0;
+                                backFireLight.intensity = 0;
                             }
                         }
                     }
@@ -530,10 +529,10 @@ public class IRDSCarVisuals : MonoBehaviour {
                 }
                 if (useBackFireLight)
                 {
-                    foreach (Light backFireBlips in backFireLights)
+                    foreach (Light backFireLight in backFireLights)
                     {
-                        backFireBlips.intensity = 0;
-                        backFireBlips.enabled = false;
+                        backFireLight.intensity = 0;
+                        backFireLight.enabled = false;
                     }
                 }
             }

@@ -168,7 +168,7 @@ public class IRDSPlaceCars : MonoBehaviour {
             usedGridPosition[u] = false;
         // Sorting ascending lets the grid loop below meet the players in order, so
         // placesOnGrid[playerCounts] is always the next player slot still ahead.
-        placesOnGrid.Sort(compareOppPosition);
+        placesOnGrid.Sort(comparePlayerPosition);
         // Walks every grid slot in order; each slot is filled either by the next player in
         // placesOnGrid or by an AI car.
         for (int i = 0; i < maxCars; i++)
@@ -522,7 +522,7 @@ public class IRDSPlaceCars : MonoBehaviour {
     /// <summary>
     /// Ascending order for the player slot list.
     /// </summary>
-    private int compareOppPosition(int x, int y)
+    private int comparePlayerPosition(int x, int y)
     {
         
      return x.CompareTo(y);
@@ -862,11 +862,11 @@ public class IRDSPlaceCars : MonoBehaviour {
                     everyCar.opponentCars.Add(newCarAI);
                     everyCar.UpdateOppQuantity();
                 }
-                IRDSStatistics thisStatics = FindObjectOfType(typeof(IRDSStatistics)) as IRDSStatistics;
+                IRDSStatistics thisStatistics = FindObjectOfType(typeof(IRDSStatistics)) as IRDSStatistics;
                 IRDSCarCamera thiscamera = FindObjectOfType(typeof(IRDSCarCamera)) as IRDSCarCamera;
-                if (thisStatics)
+                if (thisStatistics)
                 {
-                    thisStatics.AddOpponent(newCarAI);
+                    thisStatistics.AddOpponent(newCarAI);
                 }
                 if (thiscamera)
                 {
@@ -919,10 +919,10 @@ public class IRDSPlaceCars : MonoBehaviour {
         {
             thiscamera.RemoveOpponent(car.GetComponent<IRDSCarControllInput>());
         }
-        IRDSStatistics thisStatics = FindObjectOfType(typeof(IRDSStatistics)) as IRDSStatistics;
-        if (thisStatics)
+        IRDSStatistics thisStatistics = FindObjectOfType(typeof(IRDSStatistics)) as IRDSStatistics;
+        if (thisStatistics)
         {
-            thisStatics.RemoveOpponent(car);
+            thisStatistics.RemoveOpponent(car);
         }
         // The grid slot, pit counter and game object are released only when erasedCar is true;
         // otherwise the car stays in the scene and false is returned.

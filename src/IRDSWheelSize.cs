@@ -1,5 +1,4 @@
 using UnityEngine;
-using A;
 public class IRDSWheelSize : MonoBehaviour {
 	/// <summary>
 	/// Draws the tyre radius; needs an IRDSWheel on this object.

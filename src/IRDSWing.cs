@@ -1,5 +1,4 @@
 using UnityEngine;
-using A;
 
 public class IRDSWing : MonoBehaviour {
 	Rigidbody rb;
@@ -40,11 +39,11 @@ public class IRDSWing : MonoBehaviour {
 				Vector3 localVelocity = rb.transform.InverseTransformDirection(rb.velocity);
 				// This is speed squared, so lift and drag grow with v². Example: area 1, density
 				// 1.23, coefficient 1 and angle 1 at 50 m/s give 1537.5 N of lift.
-				float velocity = rb.velocity.sqrMagnitude; 
+				float sqrSpeed = rb.velocity.sqrMagnitude; 
 				
-				float dragForce = 0.5f * area * airDensity * dragCoefficient * velocity;
+				float dragForce = 0.5f * area * airDensity * dragCoefficient * sqrSpeed;
 				
-				float liftForce = angle*0.5f * area * airDensity * wingLiftCoefficient * velocity;
+				float liftForce = angle*0.5f * area * airDensity * wingLiftCoefficient * sqrSpeed;
 				
 				if(!rb.isKinematic)
 					rb.AddForceAtPosition(liftForce*transform.up, transform.position);
