@@ -630,7 +630,7 @@ public class IRDSWheel : MonoBehaviour {
 		if (Fz > 20) Fz = 20;
 		
 		// Convert to degrees.
-		slipAngle *= Mathf.Rad2Deg;
+		slipAngle *= 57.2957795f;
 		
 		float muFactor = (wheelHit.collider != null) ? wheelHit.collider.material.dynamicFriction : 1f;
 		
@@ -1085,7 +1085,7 @@ public class IRDSWheel : MonoBehaviour {
 				// Tilt of the ground normal from vertical, in radians.
 				float angleCF = Mathf.Acos( Vector3.Dot( tireNormal, Vector3.up ) / tireNormal.magnitude * Vector3.up.magnitude );
 				
-				float factorCF = Mathf.Clamp01( (magCF*Mathf.Rad2Deg) / Mathf.Clamp( (angleCF*Mathf.Rad2Deg), float.MinValue, float.MaxValue ) );
+				float factorCF = Mathf.Clamp01( (magCF*57.29578f) / Mathf.Clamp( (angleCF*57.29578f), float.MinValue, float.MaxValue ) );
 				
 				Vector3 velocityCF = tireMesh.TransformDirection( turnRot * Vector3.right );
 				
@@ -1116,7 +1116,7 @@ public class IRDSWheel : MonoBehaviour {
 					magFR = -magFR;
 				
 				float angleFR = Mathf.Acos( Vector3.Dot( axisFR, Vector3.up ) / axisFR.magnitude * Vector3.up.magnitude );
-				float factorFR = Mathf.Clamp01( (magFR*Mathf.Rad2Deg) / Mathf.Clamp( (angleFR*Mathf.Rad2Deg), float.MinValue, float.MaxValue ) );
+				float factorFR = Mathf.Clamp01( (magFR*57.29578f) / Mathf.Clamp( (angleFR*57.29578f), float.MinValue, float.MaxValue ) );
 				
 				Vector3 velocityFR = tireMesh.TransformDirection( turnRot * Vector3.forward );
 				
@@ -1189,7 +1189,7 @@ public class IRDSWheel : MonoBehaviour {
 	/// </summary>
 	public float CalcMz(){
 		float Fz = tireSupportedWeightN*0.001f; 
-		float slipAngleDeg = slipAngle*Mathf.Rad2Deg; // converted to degrees
+		float slipAngleDeg = slipAngle*57.2957795f; // converted to degrees
 	
 		//Begin variables for calculating the self aligning moment.
 		float retVal1;
